@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+
+using Android.Content;
+using Android.OS;
+using Android.Support.V7.Widget;
+using Android.Views;
+using Android.Widget;
+using SmartAndroidSln.AppBAL;
+using SmartMISDAL;
+using SmartMISDAL.jsonobjects;
+namespace SmartAndroidSln.CustomAdapterClass
+{
+    /// <summary>
+    /// Adapter for the department head's regularization view: one row per entry in the list, with
+    /// employee code, name, type and one column for each day 01 to 31.
+    /// </summary>
+    class CustomHODConsolidatedRegularizationViewAdapter : BaseAdapter<objConsolidatedLeaveView>
+    {
+        /// <summary>
+        /// Used only to get a LayoutInflater when a row is first built.
+        /// </summary>
+        Context mcontext;
+        /// <summary>
+        /// The caller's list is kept as is, not copied. Changes the caller makes to it show up
+        /// after NotifyDataSetChanged, and Count and GetView read it directly, so it must not be
+        /// null.
+        /// </summary>
+        List<objConsolidatedLeaveView> HODConsolidatedList;
+        SharedPreferenceHelperClass sharedPref = new SharedPreferenceHelperClass();
+        AppComLogic apl = new AppComLogic();
+        /// <summary>
+        /// The list passed in becomes the adapter's backing data. Keep it populated before the
+        /// adapter is attached to a list view.
+        /// </summary>
+        public CustomHODConsolidatedRegularizationViewAdapter(Context context, List < objConsolidatedLeaveView > items) : base()
+        {
+            mcontext = context;
+            HODConsolidatedList = items;
+        }
+
+        public override int Count
+        {
+            get
+            {
+                // Reads the live list, so the row count follows any changes the caller makes to
+                // it.
+                return HODConsolidatedList.Count;
+            }
+        }
+        public override objConsolidatedLeaveView this[int position]
+        {
+            get
+            {
+                return HODConsolidatedList[position];
+            }
+        }
+        /// <summary>
+        /// The id is just the position. Ids are not stable if entries are inserted, removed or
+        /// reordered.
+        /// </summary>
+        public override long GetItemId(int position)
+        {
+            return position;
+        }
+        /// <summary>
+        /// Rows are recycled. A new row is inflated and its 34 TextViews are looked up only when
+        /// convertView is null. Otherwise the holder stored in Tag is reused, so every field below
+        /// must be written on every call or a recycled row would keep the previous employee's text.
+        /// </summary>
+        public override View GetView(int position, View convertView, ViewGroup parent)
+        {
+            ViewHolder view;
+            if (convertView == null)
+            {
+                view = new ViewHolder();
+                // Every TextView id looked up below must exist in this layout, or FindViewById
+                // returns null and setting Text further down throws.
+                convertView = LayoutInflater.From(mcontext).Inflate(Resource.Layout.hod_consolidatedregularization_template, null);
+
+                view.mTextviewLeaveEmpCode = (TextView)convertView.FindViewById<TextView>(Resource.Id.textviewLeaveEmpCode);
+                view.mTextviewLeaveEmpName = (TextView)convertView.FindViewById<TextView>(Resource.Id.textviewLeaveEmpName);
+                view.mTextviewempType = (TextView)convertView.FindViewById<TextView>(Resource.Id.empType);
+                view.mTextview01 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview01);
+                view.mTextview02 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview02);
+                view.mTextview03 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview03);
+                view.mTextview04 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview04);
+                view.mTextview05 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview05);
+                view.mTextview06 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview06);
+                view.mTextview07 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview07);
+                view.mTextview08 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview08);
+                view.mTextview09 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview09);
+                view.mTextview10 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview10);
+                view.mTextview11 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview11);
+                view.mTextview12 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview12);
+                view.mTextview13 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview13);
+                view.mTextview14 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview14);
+                view.mTextview15 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview15);
+                view.mTextview16 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview16);
+                view.mTextview17 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview17);
+                view.mTextview18 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview18);
+                view.mTextview19 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview19);
+                view.mTextview20 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview20);
+                view.mTextview21 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview21);
+                view.mTextview22 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview22);
+                view.mTextview23 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview23);
+                view.mTextview24 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview24);
+                view.mTextview25 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview25);
+                view.mTextview26 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview26);
+                view.mTextview27 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview27);
+                view.mTextview28 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview28);
+                view.mTextview29 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview29);
+                view.mTextview30 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview30);
+                view.mTextview31 = (TextView)convertView.FindViewById<TextView>(Resource.Id.textview31);
+
+                // The holder is stored on the row so a recycled row skips the 34 FindViewById
+                // lookups.
+                convertView.Tag = view;
+            }
+            else
+            {
+                // The cast only holds because this adapter inflates a single layout and always
+                // stores a ViewHolder in Tag.
+                view = (ViewHolder)convertView.Tag;
+            }
+            // This view reads EMPCODE and shows TYPE. The leave adapter uses the same model but
+            // reads CODE and has no type column.
+            view.mTextviewLeaveEmpCode.Text = HODConsolidatedList[position].EMPCODE;
+            view.mTextviewLeaveEmpName.Text = HODConsolidatedList[position].NAME;
+            view.mTextviewempType.Text = HODConsolidatedList[position].TYPE;
+            // Day columns map one to one: _01 goes to textview01, and so on through _31. Whatever
+            // the model holds for days past the end of a short month is shown as is.
+            view.mTextview01.Text = HODConsolidatedList[position]._01;
+            view.mTextview02.Text = HODConsolidatedList[position]._02;
+            view.mTextview03.Text = HODConsolidatedList[position]._03;
+            view.mTextview04.Text = HODConsolidatedList[position]._04;
+            view.mTextview05.Text = HODConsolidatedList[position]._05;
+            view.mTextview06.Text = HODConsolidatedList[position]._06;
+            view.mTextview07.Text = HODConsolidatedList[position]._07;
+            view.mTextview08.Text = HODConsolidatedList[position]._08;
+            view.mTextview09.Text = HODConsolidatedList[position]._09;
+            view.mTextview10.Text = HODConsolidatedList[position]._10;
+            view.mTextview11.Text = HODConsolidatedList[position]._11;
+            view.mTextview12.Text = HODConsolidatedList[position]._12;
+            view.mTextview13.Text = HODConsolidatedList[position]._13;
+            view.mTextview14.Text = HODConsolidatedList[position]._14;
+            view.mTextview15.Text = HODConsolidatedList[position]._15;
+            view.mTextview16.Text = HODConsolidatedList[position]._16;
+            view.mTextview17.Text = HODConsolidatedList[position]._17;
+            view.mTextview18.Text = HODConsolidatedList[position]._18;
+            view.mTextview19.Text = HODConsolidatedList[position]._19;
+            view.mTextview20.Text = HODConsolidatedList[position]._20;
+            view.mTextview21.Text = HODConsolidatedList[position]._21;
+            view.mTextview22.Text = HODConsolidatedList[position]._22;
+            view.mTextview23.Text = HODConsolidatedList[position]._23;
+            view.mTextview24.Text = HODConsolidatedList[position]._24;
+            view.mTextview25.Text = HODConsolidatedList[position]._25;
+            view.mTextview26.Text = HODConsolidatedList[position]._26;
+            view.mTextview27.Text = HODConsolidatedList[position]._27;
+            view.mTextview28.Text = HODConsolidatedList[position]._28;
+            view.mTextview29.Text = HODConsolidatedList[position]._29;
+            view.mTextview30.Text = HODConsolidatedList[position]._30;
+            view.mTextview31.Text = HODConsolidatedList[position]._31;
+
+
+            return convertView;
+        }
+        public override void NotifyDataSetChanged()
+        {
+            base.NotifyDataSetChanged();
+
+        }
+
+        /// <summary>
+        /// Derives from Java.Lang.Object because View.Tag only accepts a Java object.
+        /// </summary>
+        private class ViewHolder : Java.Lang.Object
+        {
+            /// <summary>
+            /// Holds one reference per TextView in the row layout: code, name, type and days 01 to
+            /// 31.
+            /// </summary>
+            public TextView mTextviewLeaveEmpCode { get; set; }
+            public TextView mTextviewLeaveEmpName { get; set; }
+            public TextView mTextviewempType { get; set; }
+            public TextView mTextview01 { get; set; }
+            public TextView mTextview02 { get; set; }
+            public TextView mTextview03 { get; set; }
+            public TextView mTextview04 { get; set; }
+            public TextView mTextview05 { get; set; }
+            public TextView mTextview06 { get; set; }
+            public TextView mTextview07 { get; set; }
+            public TextView mTextview08 { get; set; }
+            public TextView mTextview09 { get; set; }
+            public TextView mTextview10 { get; set; }
+            public TextView mTextview11 { get; set; }
+            public TextView mTextview12 { get; set; }
+            public TextView mTextview13 { get; set; }
+            public TextView mTextview14 { get; set; }
+            public TextView mTextview15 { get; set; }
+            public TextView mTextview16 { get; set; }
+            public TextView mTextview17 { get; set; }
+            public TextView mTextview18 { get; set; }
+            public TextView mTextview19 { get; set; }
+            public TextView mTextview20 { get; set; }
+            public TextView mTextview21 { get; set; }
+            public TextView mTextview22 { get; set; }
+            public TextView mTextview23 { get; set; }
+            public TextView mTextview24 { get; set; }
+            public TextView mTextview25 { get; set; }
+            public TextView mTextview26 { get; set; }
+            public TextView mTextview27 { get; set; }
+            public TextView mTextview28 { get; set; }
+            public TextView mTextview29 { get; set; }
+            public TextView mTextview30 { get; set; }
+            public TextView mTextview31 { get; set; }
+        }
+    }
+}
