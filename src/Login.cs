@@ -11,6 +11,7 @@ using SmartMISDAL;
 using Android.Support.Design.Widget;
 using Android.Provider;
 using System; 
+using Serilog;
 
 namespace SmartAndroidSln
 {

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Runtime;
 using SmartAndroidSln.AppBAL;
 using SmartAndroidSln.Activities;
-using SmartAndroidSln.Utilities;
 using Android.Views;
 using System.Threading;
 

@@ -13,10 +13,8 @@ using Android.Widget;
 using Java.Lang;
 
 using SmartAndroidSln;
-using SmartAndroidSln.ApplicationContext;
 using SmartAndroidSln.AppBAL;
 using SmartAndroidSln.CustomAdapterClass;
-using SmartAndroidSln.Utilities;
 using SmartMISDAL;
 using SmartMISDAL.jsonobjects;
 

@@ -6,7 +6,7 @@ using Android.Views;
 using Android.Widget;
 using SmartAndroidSln.AppBAL;
 using static Android.App.DatePickerDialog;
-using static SmartAndroidSln.CustomAdapterClass;
+using SmartAndroidSln.CustomAdapterClass;
 using AlertDialog = Android.App.AlertDialog;
 using SmartAndroidSln.Activities;
 using SmartAndroidSln.SmartMISAPI;

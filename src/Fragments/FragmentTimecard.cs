@@ -12,15 +12,11 @@ using SmartMISDAL.jsonobjects;
 using Android.Runtime;
 using Android.Content;
 using Android.Graphics;
-using static Android.Support.V4.Widget.DrawerLayout;
 using System.Collections.Generic;
-using SmartAndroidSln.DataAccess.objects;
-using SmartMISDAL.Objects;
 using Android.Locations;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using Android.Content.PM;
-using static Android.Views.Animations.Animation;
 using AlertDialog = Android.App.AlertDialog;
 
 namespace SmartAndroidSln.Fragments
