@@ -20,5 +20,67 @@ namespace SmartAndroidSln.Tests
             Assert.IsType<Login>(device.CurrentActivity);
             Assert.Empty(device.Errors);
         }
+
+        [Fact]
+        public void GoodLoginStoresTheSessionAndOpensTheDashboard()
+        {
+            using var app = new TestApp();
+            app.SignIn("rec1", "rec@123");
+            Assert.IsType<Activities.DashboardActivity>(app.Device.CurrentActivity);
+            var session = new AppBAL.SharedPreferenceHelperClass();
+            Assert.Equal(("rec1", "rec@123", "102", "RECOMMEND", "U502"), (session.LoginId, session.Password, session.empid, session.UserType, session.UserId));
+            Assert.Equal("hr@smartmis.local", session.HREmailId);
+            Assert.False(string.IsNullOrEmpty(session.Fyear));
+        }
+
+        [Fact]
+        public void WrongPasswordShowsTheServersReplyAndStoresNothing()
+        {
+            using var app = new TestApp();
+            app.SignIn("emp1", "wrong");
+            Assert.StartsWith("Invalid Credentials :: ", app.Device.Snackbars[^2]);
+            Assert.Contains("Invalid LoginId or Password", app.Device.Snackbars[^2]);
+            Assert.IsType<Login>(app.Device.CurrentActivity);
+            Assert.Equal("", new AppBAL.SharedPreferenceHelperClass().LoginId);
+        }
+
+        [Fact]
+        public void OfflineLoginSaysSo()
+        {
+            using var app = new TestApp();
+            app.Device.Network(false);
+            app.SignIn("emp1", "emp@123");
+            Assert.Equal("Your are not connected to internet!!!", app.Device.Snackbars[^1]);
+            Assert.IsType<Login>(app.Device.CurrentActivity);
+        }
+    }
+
+    public class LaunchTests
+    {
+        [Fact]
+        public void SavedLoginIsValidatedAgainOnRestart()
+        {
+            using var app = new TestApp();
+            app.SignIn("emp1", "emp@123");
+            app.Device.Restart();
+            Assert.IsType<Activities.DashboardActivity>(app.Device.CurrentActivity);
+
+            app.Store.Employees.Find(e => e.LoginId == "emp1").Password = "changed";
+            app.Device.Restart();
+            Assert.IsType<Login>(app.Device.CurrentActivity);
+            Assert.Equal("", new AppBAL.SharedPreferenceHelperClass().LoginId);
+        }
+
+        [Fact]
+        public void SavedLoginOfflineShowsTheNetworkAlertAndOkCloses()
+        {
+            using var app = new TestApp();
+            app.SignIn("emp1", "emp@123");
+            app.Device.Network(false);
+            app.Device.Restart();
+            Assert.Equal("Network Connection", app.Device.TopDialog().TitleText);
+            app.Device.DialogButton("OK");
+            Assert.Null(app.Device.CurrentActivity);
+        }
     }
 }
