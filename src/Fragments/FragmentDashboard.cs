@@ -13,8 +13,10 @@ using Android.Widget;
 using Java.Lang;
 
 using SmartAndroidSln;
+using SmartAndroidSln.Activities;
 using SmartAndroidSln.AppBAL;
 using SmartAndroidSln.CustomAdapterClass;
+using SmartAndroidSln.Fragments.Units;
 using SmartMISDAL;
 using SmartMISDAL.jsonobjects;
 
@@ -137,7 +139,7 @@ namespace SmartAndroidSln.Fragments
 
 
 
-        private async void GetEmployeesList()
+        internal async void GetEmployeesList()
         {
             ProgressDialog pr = new ProgressDialog(Activity);
             pr.SetMessage("Fetching Data of SubEmployess");
@@ -157,6 +159,17 @@ namespace SmartAndroidSln.Fragments
 
 
             pr.Hide();
+
+            // The picked employee's time card is shown in place of the dashboard.
+            DialogFragmentTimecardEmployeeSelection dialog = DialogFragmentTimecardEmployeeSelection.NewInstance(delegate (string empdisplay)
+            {
+                sharedPref.IsSubEmpForTimeCardEnabled = true;
+                sharedPref.Subempid = _objGetEmployeeReturn.Find(e => e.empdisplay == empdisplay).empid;
+                sharedPref.SubEmpNameForDisplay = empdisplay;
+                ((DashboardActivity)Activity).ShowFragment(new FragmentTimecard());
+            });
+            dialog._objGetEmployeeReturn = _objGetEmployeeReturn;
+            dialog.Show(FragmentManager, "DialogFragmentTimecardEmployeeSelection");
         }
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
         {

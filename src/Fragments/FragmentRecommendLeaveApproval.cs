@@ -260,8 +260,7 @@ namespace SmartAndroidSln.Fragments
                                 _pr.SetCancelable(false);
                                 _pr.Show();
 
-                                // This query uses UserId, while the pending list uses empid.
-                                var rtn = await apl.GetEmpUnderHOD_Recommend_ConsolidatedLeaveView(sharedPref.UserId, comparedate);
+                                var rtn = await apl.GetEmpUnderHOD_Recommend_ConsolidatedLeaveView(sharedPref.empid, comparedate);
 
                                 if (rtn != null)
                                 {
@@ -354,7 +353,7 @@ namespace SmartAndroidSln.Fragments
             _pr.SetCancelable(false);
             _pr.Show();
 
-            var rtn = await apl.GetEmpUnderHOD_Recommend_ConsolidatedLeaveView(sharedPref.UserId, comparedate);
+            var rtn = await apl.GetEmpUnderHOD_Recommend_ConsolidatedLeaveView(sharedPref.empid, comparedate);
 
             if (rtn != null)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 using Android.App;
 using Android.Content;
@@ -52,8 +53,8 @@ namespace SmartAndroidSln.Fragments.Units
             btnConsolidatedview = view.FindViewById<Button>(Resource.Id.btnGetConsolidatedView);
 
             var monthList = new List<String>() { "January", "February", "March", "April", "May", "June", "July", "August", "September", "October", "November", "December" };
-            // Only these three years can be chosen; a later year has to be added here.
-            var YearList = new List<String>() { "2016", "2017", "2018" };
+            // The years from 2016 up to the current one can be chosen.
+            var YearList = Enumerable.Range(2016, DateTime.Now.Year - 2015).Select(y => y.ToString()).ToList();
 
             CustomMonthYearAdapter _customAdapterMonth = new CustomMonthYearAdapter(Activity, monthList);
             listViewMonth.Adapter = _customAdapterMonth;
