@@ -24,6 +24,7 @@ namespace SmartAndroidSln
         protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            AndroidEnvironment.UnhandledExceptionRaiser += (sender, e) => Login.LogUnhandledException(e.Exception);
             string LoginId = sharpf.LoginId;
             string Password = sharpf.Password;
 
@@ -109,8 +110,8 @@ namespace SmartAndroidSln
 
 
     /// <summary>
-    /// The receiver is exported and listens for boot and a custom start action, but it does nothing
-    /// when it receives them.
+    /// The receiver is exported and listens for boot and for the start action that AutoFence's
+    /// retry alarm broadcasts; either one starts AutoFence.
     /// </summary>
     [BroadcastReceiver(Enabled = true, Exported = true, Name = "my.xamarin.bootcompletedreceiver")]
     [IntentFilter(new string[] { Intent.ActionBootCompleted, "android.intent.action.QUICKBOOT_POWERON" })]
@@ -119,6 +120,7 @@ namespace SmartAndroidSln
     {
         public override void OnReceive(Context context, Intent intent)
         {
+            context.StartService(new Intent(context, typeof(AutoFence)));
         }
     }
 
