@@ -58,6 +58,18 @@ namespace SmartAndroidSln.Tests
     public class LaunchTests
     {
         [Fact]
+        public void FirstLaunchGoesFromTheSplashToLogin()
+        {
+            using var app = new TestApp();
+            Assert.IsType<Login>(app.Device.CurrentActivity);
+            Assert.Null(app.Device.TopDialog());
+            Assert.Equal("", new AppBAL.SharedPreferenceHelperClass().LoginId);
+            app.Device.Back();
+            Assert.Null(app.Device.CurrentActivity);
+            Assert.Empty(app.Device.Errors);
+        }
+
+        [Fact]
         public void SavedLoginIsValidatedAgainOnRestart()
         {
             using var app = new TestApp();

@@ -73,7 +73,12 @@ namespace Android.Widget
         public DateTime? MinDate { get; private set; }
         public DateTime? MaxDate { get; private set; }
         public DatePicker(Context context) : base(context) { }
-        public void UpdateDate(int year, int month, int dayOfMonth) => Date = new DateTime(year, month + 1, Math.Min(dayOfMonth, DateTime.DaysInMonth(year, month + 1)));
+        // A month outside 0..11 rolls over into the next or previous year, as Android's lenient Calendar does.
+        public void UpdateDate(int year, int month, int dayOfMonth)
+        {
+            var m = new DateTime(year, 1, 1).AddMonths(month);
+            Date = new DateTime(m.Year, m.Month, Math.Min(dayOfMonth, DateTime.DaysInMonth(m.Year, m.Month)));
+        }
         public void SetMinDate(DateTime date) => MinDate = date;
         public void SetMaxDate(DateTime date) => MaxDate = date;
     }

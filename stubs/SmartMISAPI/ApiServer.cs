@@ -36,6 +36,9 @@ namespace SmartMISApiStub
             });
             var app = builder.Build();
             var methods = new ApiHandlers(store).Methods();
+            // A real server never answers at once: the app's screens start their fetch in OnCreate
+            // and fill views that OnCreateView makes right after, which needs the reply to come later.
+            app.Use(async (context, next) => { await System.Threading.Tasks.Task.Delay(5); await next(); });
 
             app.MapPost("/api/{method}", async (string method, HttpRequest request) =>
             {
