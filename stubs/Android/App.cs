@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Android.Content;
 using Android.OS;
 using Android.Views;
@@ -54,7 +53,6 @@ namespace Android.App
         public View ContentView { get; private set; }
         public View CurrentFocus { get; internal set; }
         public FragmentManager FragmentManager => fragmentManager ??= new FragmentManager(this);
-        public string Title { get; set; }
 
         internal void PerformCreate() => OnCreate(null);
 
@@ -71,7 +69,6 @@ namespace Android.App
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public void StartActivity(Intent intent) => Device.Current.StartActivity(this, intent);
         public void Finish() => Device.Current.Finish(this);
-        public void RunOnUiThread(Action action) => Device.Current.Post(action);
     }
 
     public class Fragment : Java.Lang.Object
@@ -79,32 +76,26 @@ namespace Android.App
         public Activity Activity { get; internal set; }
         public Bundle Arguments { get; set; }
         public bool RetainInstance { get; set; }
-        public bool HasOptionsMenu { get; set; }
         public View View { get; internal set; }
         public FragmentManager FragmentManager => Activity?.FragmentManager;
-        public Context Context => Activity;
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
-        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
     }
 
     public class FragmentManager : Java.Lang.Object
     {
-        readonly Activity activity;
-        internal readonly Dictionary<int, Fragment> Containers = new Dictionary<int, Fragment>();
-        internal FragmentManager(Activity activity) { this.activity = activity; }
-        public FragmentTransaction BeginTransaction() => new FragmentTransaction(activity, this);
-        public Fragment FindFragmentById(int id) => Containers.TryGetValue(id, out var f) ? f : null;
+        internal readonly Activity Activity;
+        internal FragmentManager(Activity activity) { Activity = activity; }
+        public FragmentTransaction BeginTransaction() => new FragmentTransaction(Activity);
     }
 
     public class FragmentTransaction : Java.Lang.Object
     {
         readonly Activity activity;
-        readonly FragmentManager manager;
         readonly List<Action> steps = new List<Action>();
-        internal FragmentTransaction(Activity activity, FragmentManager manager) { this.activity = activity; this.manager = manager; }
+        internal FragmentTransaction(Activity activity) { this.activity = activity; }
 
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment, null);
 
@@ -115,7 +106,6 @@ namespace Android.App
             {
                 var container = (ViewGroup)activity.FindViewById(containerViewId);
                 container.RemoveAllViews();
-                manager.Containers[containerViewId] = fragment;
                 fragment.Activity = activity;
                 fragment.OnCreate(null);
                 fragment.View = fragment.OnCreateView(LayoutInflater.From(activity), container, null);
@@ -124,7 +114,6 @@ namespace Android.App
             return this;
         }
 
-        public FragmentTransaction AddToBackStack(string name) => this;
         public int Commit() { steps.ForEach(s => s()); return 0; }
     }
 
@@ -139,7 +128,7 @@ namespace Android.App
         /// <summary>Runs OnCreate, then OnCreateDialog or OnCreateView, and shows the dialog.</summary>
         public void Show(FragmentManager manager, string tag)
         {
-            Activity = manager == null ? Device.Current.CurrentActivity : ManagerActivity(manager);
+            Activity = manager?.Activity ?? Device.Current.CurrentActivity;
             OnCreate(null);
             Dialog = OnCreateDialog(null);
             if (Dialog == null)
@@ -151,9 +140,6 @@ namespace Android.App
             Dialog.Fragment = this;
             Dialog.Show();
         }
-
-        static Activity ManagerActivity(FragmentManager manager) =>
-            (Activity)typeof(FragmentManager).GetField("activity", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
 
         public void Dismiss() => Dialog?.Dismiss();
     }

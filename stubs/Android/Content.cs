@@ -19,8 +19,6 @@ namespace Android.Content
         public const string AlarmService = "alarm";
         public const string LocationService = "location";
 
-        public Context ApplicationContext => Device.Current.Application;
-
         public Java.Lang.Object GetSystemService(string name)
         {
             switch (name)
@@ -60,7 +58,6 @@ namespace Android.Content
         public Intent(string action) { Action = action; }
         public Intent(Context context, Type type) { ComponentType = type; }
 
-        public Intent PutExtra(string name, string value) { Extras[name] = value; return this; }
         public string GetStringExtra(string name) => Extras.TryGetValue(name, out var v) ? v as string : null;
     }
 
@@ -92,10 +89,8 @@ namespace Android.Content
     {
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor Remove(string key);
         ISharedPreferencesEditor Clear();
         bool Commit();
-        void Apply();
     }
 
     /// <summary>A preference file per name, kept as JSON in the device's data folder.</summary>
@@ -115,7 +110,6 @@ namespace Android.Content
         public ISharedPreferencesEditor Edit() => this;
         public ISharedPreferencesEditor PutString(string key, string value) { values[key] = value; return this; }
         public ISharedPreferencesEditor PutBoolean(string key, bool value) { values[key] = value; return this; }
-        public ISharedPreferencesEditor Remove(string key) { values.Remove(key); return this; }
         public ISharedPreferencesEditor Clear() { values.Clear(); return this; }
         public bool Commit()
         {
@@ -123,7 +117,6 @@ namespace Android.Content
             File.WriteAllText(file, JsonConvert.SerializeObject(values));
             return true;
         }
-        public void Apply() => Commit();
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -217,16 +210,15 @@ namespace Android.Net
     public class NetworkInfo : Java.Lang.Object
     {
         public bool IsConnected { get; internal set; }
-        public ConnectivityType Type { get; internal set; }
     }
 
     public class ConnectivityManager : Java.Lang.Object
     {
         /// <summary>Wi-Fi while the device's network is on; null when it is off.</summary>
-        public NetworkInfo ActiveNetworkInfo => Device.Current.NetworkOn ? new NetworkInfo { IsConnected = true, Type = ConnectivityType.Wifi } : null;
+        public NetworkInfo ActiveNetworkInfo => Device.Current.NetworkOn ? new NetworkInfo { IsConnected = true } : null;
 
         public NetworkInfo GetNetworkInfo(ConnectivityType type) =>
-            new NetworkInfo { Type = type, IsConnected = Device.Current.NetworkOn && type == ConnectivityType.Wifi };
+            new NetworkInfo { IsConnected = Device.Current.NetworkOn && type == ConnectivityType.Wifi };
     }
 }
 

@@ -106,8 +106,6 @@ namespace Android.Gms.Location
     {
         public const int GeofenceTransitionEnter = 1;
         public const int GeofenceTransitionExit = 2;
-        public const int GeofenceTransitionDwell = 4;
-        public const long NeverExpire = -1;
     }
 
     public static class GeofenceStatusCodes
@@ -139,7 +137,6 @@ namespace Android.Gms.Location
     public class GeofencingRequest : Java.Lang.Object
     {
         public const int InitialTriggerEnter = 1;
-        public const int InitialTriggerExit = 2;
         public IList<IGeofence> Geofences { get; } = new List<IGeofence>();
         public int InitialTrigger { get; private set; }
 

@@ -93,7 +93,6 @@ namespace Android.Views
     public interface IMenu
     {
         IMenuItem Add(string title);
-        IMenuItem Add(int groupId, int itemId, int order, string title);
         IReadOnlyList<IMenuItem> Items { get; }
     }
 
@@ -108,10 +107,9 @@ namespace Android.Views
     {
         readonly List<IMenuItem> items = new List<IMenuItem>();
         public IReadOnlyList<IMenuItem> Items => items;
-        public IMenuItem Add(string title) => Add(0, 0, 0, title);
-        public IMenuItem Add(int groupId, int itemId, int order, string title)
+        public IMenuItem Add(string title)
         {
-            var item = new MenuItem { ItemId = itemId, TitleFormatted = title };
+            var item = new MenuItem { TitleFormatted = title };
             items.Add(item);
             return item;
         }
