@@ -69,10 +69,10 @@ namespace SmartAndroidSln
             Log.Debug(TAG, "OnCreate service.");
         }
 
-        // This is async void, so the IntentService regards the work as done at the first await.
-        // The service can be stopped while the parameter and site fetches are still pending, and
-        // any exception thrown after that point is not seen by the caller.
-        protected override async void OnHandleIntent(Intent intent)
+        // This runs on the IntentService's worker thread, which stops the service when it returns,
+        // so the parameter and site fetches are waited for here and their exceptions reach the
+        // catch below.
+        protected override void OnHandleIntent(Intent intent)
         {
             Log.Debug(TAG, "Inside OnHandleIntent");
             // With no stored login id, nothing is fetched and no alarm is scheduled. A later start
@@ -107,7 +107,7 @@ namespace SmartAndroidSln
                             // the fetches, so a connection that comes back later will still
                             // register the list.
                             mGeofencesAdded = true;
-                            List<objParamsReturn> _objParamsReturn = await GetFenceParams();
+                            List<objParamsReturn> _objParamsReturn = GetFenceParams().GetAwaiter().GetResult();
                             bool IsAutoFence = false, IsFenceCheckIn = false, IsRegularCheckIn = false;
                             //Save Params to Shared Preferences
 
@@ -130,9 +130,9 @@ namespace SmartAndroidSln
                             var IsFenceCheckIn_SP = sharedPref.IsFenceCheckIn;
 
                             // Fences are registered only when the site list was built without
-                            // error and the stored AutoFence flag is on. An empty site list still
-                            // counts as success here.
-                            if (await PopulateGeofenceList() && IsAutoFence_SP)
+                            // error, holds at least one site (a request with no geofences is
+                            // refused) and the stored AutoFence flag is on.
+                            if (PopulateGeofenceList().GetAwaiter().GetResult() && IsAutoFence_SP && mGeofenceList.Count > 0)
                             {
                                 Log.Debug(TAG, "InsidebGPS");
                                 // Kick off the request to build GoogleApiClient.
@@ -243,9 +243,10 @@ namespace SmartAndroidSln
         }
         public void HandleResult(Statuses status)
         {
-            // On success the retry alarm is cancelled so the service is no longer restarted every
-            // interval. The PendingIntent has to match the one made in ScheduleNextUpdate (same
-            // action and request code 0) for Cancel to find it.
+            // On success the retry alarm and its PendingIntent are cancelled so the service is no
+            // longer restarted every interval and IsAlarmSet lets a later offline start schedule
+            // the alarm again. The PendingIntent has to match the one made in ScheduleNextUpdate
+            // (same action and request code 0) for Cancel to find it.
             if (status.IsSuccess)
             {
                 // Update state.
@@ -263,6 +264,7 @@ namespace SmartAndroidSln
                 long currenttimealarm = SystemClock.ElapsedRealtime();
                 Log.Debug(TAG, "Stopping Alarm BroadCast");
                 alarmManager.Cancel(pi);
+                pi.Cancel();
             }
             else
             {
@@ -304,6 +306,7 @@ namespace SmartAndroidSln
             }
             catch (Exception ex)
             {
+                Log.Debug(TAG, ex.Message);
                 return false;
             }
             

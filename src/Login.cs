@@ -80,20 +80,21 @@ namespace SmartAndroidSln
                         string val = "";
                         try
                         {
-                            // If ValidateLogin throws, val stays empty and the flow falls through
-                            // to "Invalid Credentials".
+                            // If ValidateLogin throws, val stays empty and the error is shown
+                            // instead of "Invalid Credentials".
                             val = await apl.ValidateLogin(um);
                         }
                         catch (Exception ex) {
                             Android.Util.Log.Debug("weltara", ex.Message.ToString());
+                            message = ex.Message;
                         }
                         try
                         {
                             pgd.SetMessage("Authenticating");
-                            // Hiding the dialog right after setting the message means
+                            // Dismissing the dialog right after setting the message means
                             // "Authenticating" is hardly ever seen. Errors here are logged so the
                             // result handling below still runs.
-                            pgd.Hide();
+                            pgd.Dismiss();
                         }
                         catch (Exception ex) { Android.Util.Log.Debug("Weltara", ex.Message); }
                         
@@ -107,7 +108,7 @@ namespace SmartAndroidSln
                             // does not return here.
                             Finish();
                         }
-                        else
+                        else if (string.IsNullOrEmpty(message))
                         {
                             message = "Invalid Credentials";
                             // The raw server reply is added to the message shown. The generic
@@ -186,7 +187,7 @@ namespace SmartAndroidSln
                 /*
                  * Create Logger Object
                  */
-                var log = new Serilog.LoggerConfiguration().WriteTo.RollingFile(pathToNewFile).CreateLogger();
+                using var log = new Serilog.LoggerConfiguration().WriteTo.RollingFile(pathToNewFile).CreateLogger();
                 log.Information(exception.Message.ToString());
             }
             catch { }

@@ -55,6 +55,8 @@ namespace SmartAndroidSln
 
                 if ((activeConnection != null) && activeConnection.IsConnected)
                 {
+                    try
+                    {
                         // Validation uses the saved credentials; success is decided by the reply
                         // containing the text "true", not by parsing it.
                         var LoginState = await apl.ValidateLogin(new SmartMISDAL.UserManagement { LoginId = LoginId, PWord = Password });
@@ -70,6 +72,12 @@ namespace SmartAndroidSln
                             sharpf.clearPreferences();
                             StartActivity(typeof(Login));
                         }
+                    }
+                    catch (Exception)
+                    {
+                        // A server that cannot be reached keeps the saved login and leads to login.
+                        StartActivity(typeof(Login));
+                    }
                 }
                 else
                 {
@@ -85,10 +93,10 @@ namespace SmartAndroidSln
                     dialog.Show();
                 }
 
-                // This runs after either branch, so the spinner is hidden even when the network
+                // This runs after either branch, so the spinner is closed even when the network
                 // alert is still showing.
                 pgd.SetMessage("Authenticating");
-                pgd.Hide();
+                pgd.Dismiss();
 
 
             }

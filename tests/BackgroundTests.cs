@@ -40,6 +40,27 @@ namespace SmartAndroidSln.Tests
         }
 
         [Fact]
+        public void ABootStartRegistersTheFencesBeforeTheServiceStopsEvenWithASlowServer()
+        {
+            using var app = new TestApp();
+            app.SignIn("emp1", "emp@123");
+            app.Device.Geofences.Clear();
+            app.ServerSlow(300);
+            app.Device.Boot();
+            Assert.Equal(app.Store.Sites.Count, app.Device.Geofences.Count);
+        }
+
+        [Fact]
+        public void NoServerSitesRegisterNothingAndDoNotCrash()
+        {
+            using var app = new TestApp();
+            app.Store.Sites.Clear();
+            app.SignIn("emp1", "emp@123");
+            Assert.Empty(app.Device.Geofences);
+            Assert.Empty(app.Device.Errors);
+        }
+
+        [Fact]
         public void LocationOffAlsoWaitsForTheRetryAlarm()
         {
             using var app = new TestApp();

@@ -84,6 +84,18 @@ namespace SmartAndroidSln.Tests
         }
 
         [Fact]
+        public void ServerDownKeepsTheSavedLoginAndOpensLogin()
+        {
+            using var app = new TestApp();
+            app.SignIn("emp1", "emp@123");
+            app.ServerUnavailable();
+            app.Device.Restart();
+            Assert.IsType<Login>(app.Device.CurrentActivity);
+            Assert.Equal("emp1", new AppBAL.SharedPreferenceHelperClass().LoginId);
+            Assert.Empty(app.Device.Errors);
+        }
+
+        [Fact]
         public void SavedLoginOfflineShowsTheNetworkAlertAndOkCloses()
         {
             using var app = new TestApp();

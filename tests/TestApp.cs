@@ -29,6 +29,7 @@ namespace SmartAndroidSln.Tests
             server = ApiServer.Create("http://127.0.0.1:0", Store);
             server.Use(async (context, next) =>
             {
+                await System.Threading.Tasks.Task.Delay(delay);
                 if (unavailable) context.Response.StatusCode = 503; else await next();
             });
             server.StartAsync().Wait();
@@ -100,6 +101,11 @@ namespace SmartAndroidSln.Tests
 
         /// <summary>The web API is down: every later call of the app gets 503 Service Unavailable.</summary>
         public void ServerUnavailable() => unavailable = true;
+
+        volatile int delay;
+
+        /// <summary>Every later reply of the web API comes this much later.</summary>
+        public void ServerSlow(int milliseconds) => delay = milliseconds;
 
         public void Dispose()
         {

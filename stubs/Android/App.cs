@@ -4,6 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.ExceptionServices;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.OS;
 using Android.Views;
@@ -279,21 +281,30 @@ namespace Android.App
         public void StopSelf() => Device.Current.StopService(this);
     }
 
-    /// <summary>Queues each started intent to OnHandleIntent (on the UI thread here) and stops when none is left.</summary>
+    /// <summary>
+    /// Queues each started intent to OnHandleIntent, one at a time on a worker thread with no
+    /// SynchronizationContext, as Android does, and stops when none is left. The device counts the
+    /// queued work as outstanding until OnHandleIntent returns.
+    /// </summary>
     public abstract class IntentService : Service
     {
         int queued;
+        Task worker = Task.CompletedTask;
         protected IntentService(string name) { }
         protected abstract void OnHandleIntent(Intent intent);
 
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
+            var device = Device.Current;
             queued++;
-            Device.Current.Post(() =>
+            device.Main.OperationStarted();
+            worker = worker.ContinueWith(_ =>
             {
                 try { OnHandleIntent(intent); }
-                finally { if (--queued == 0) StopSelf(); }
-            });
+                catch (Exception e) { device.Post(() => ExceptionDispatchInfo.Throw(e)); }
+                device.Post(() => { if (--queued == 0) StopSelf(); });
+                device.Main.OperationCompleted();
+            }, TaskScheduler.Default);
             return StartCommandResult.NotSticky;
         }
     }
@@ -336,15 +347,11 @@ namespace Android.App
         public void SetInexactRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
         {
             Cancel(operation);
-            Device.Current.PendingIntents.Add(operation);
+            if (!Device.Current.PendingIntents.Contains(operation)) Device.Current.PendingIntents.Add(operation);
             Device.Current.Alarms.Add(new Device.Alarm { TriggerAt = triggerAtMillis, Interval = intervalMillis, Operation = operation });
         }
 
-        /// <summary>Removes the alarms of this PendingIntent, and the PendingIntent itself.</summary>
-        public void Cancel(PendingIntent operation)
-        {
-            Device.Current.Alarms.RemoveAll(a => a.Operation == operation);
-            operation.Cancel();
-        }
+        /// <summary>Removes the alarms of this PendingIntent; the PendingIntent itself stays until it is cancelled.</summary>
+        public void Cancel(PendingIntent operation) => Device.Current.Alarms.RemoveAll(a => a.Operation == operation);
     }
 }

@@ -229,7 +229,8 @@ namespace Android.Util
         static void Write(string level, string tag, string msg)
         {
             var line = level + "/" + tag + ": " + msg;
-            Device.Current?.Logs.Add(line);
+            var logs = Device.Current?.Logs;
+            if (logs != null) lock (logs) logs.Add(line);
         }
         public static void Debug(string tag, string msg) => Write("D", tag, msg);
         public static void Info(string tag, string msg) => Write("I", tag, msg);

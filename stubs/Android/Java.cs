@@ -32,6 +32,11 @@ namespace Java.Lang
         public RuntimeException(string message) : base(message) { }
     }
 
+    public class IllegalArgumentException : RuntimeException
+    {
+        public IllegalArgumentException(string message) : base(message) { }
+    }
+
     public class SecurityException : RuntimeException
     {
         public SecurityException() { }

@@ -1,7 +1,8 @@
 // Stand-in for Android.Locations and the Play-services location bindings (Android.Gms.*) as the
 // app calls them: location providers follow the device's location switch; GoogleApiClient
-// connects at once; AddGeofencesAsync records the fences on the device and reports success; a
-// fence transition that the device driver makes is sent through the fence's PendingIntent.
+// connects at once; a geofencing request needs at least one fence; AddGeofencesAsync records the
+// fences on the device and reports success; a fence transition that the device driver makes is
+// sent through the fence's PendingIntent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -145,7 +146,7 @@ namespace Android.Gms.Location
             readonly GeofencingRequest request = new GeofencingRequest();
             public Builder SetInitialTrigger(int initialTrigger) { request.InitialTrigger = initialTrigger; return this; }
             public Builder AddGeofences(IList<IGeofence> geofences) { foreach (var g in geofences) request.Geofences.Add(g); return this; }
-            public GeofencingRequest Build() => request;
+            public GeofencingRequest Build() => request.Geofences.Count > 0 ? request : throw new Java.Lang.IllegalArgumentException("No geofence has been added to this request.");
         }
     }
 

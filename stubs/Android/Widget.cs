@@ -203,7 +203,7 @@ namespace Android.Widget
         readonly string text;
         Toast(string text) { this.text = text; }
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
-        public void Show() => Device.Current.Toasts.Add(text);
+        public void Show() { lock (Device.Current.Toasts) Device.Current.Toasts.Add(text); }
     }
 }
 
