@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using AndroidDevice;
-using SmartAndroidSln.SmartMISAPI;
 using Xunit;
 
 namespace SmartAndroidSln.Tests
@@ -96,18 +95,17 @@ namespace SmartAndroidSln.Tests
     public class CrashLogTests
     {
         [Fact]
-        public void AnExceptionEscapingAClickHandlerIsWrittenToTheLogFile()
+        public void AnExceptionEscapingOnTheUiThreadIsWrittenToTheLogFile()
         {
             using var app = new TestApp();
             app.SignIn("hod1", "hod@123");
-            app.Device.Menu("Regularization Approval");
-            SmartMISAPIClient.BaseAddress = "http://127.0.0.1:9/";
-            app.Device.Click("frg_main_hod_btn_regularizationapproval");
+            app.Device.Post(() => throw new System.InvalidOperationException("The list went away"));
+            app.Device.WaitIdle();
 
-            string error = Assert.Single(app.Device.Errors);
+            Assert.Single(app.Device.Errors);
             string folder = Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "MyFolder");
             string log = File.ReadAllText(Assert.Single(Directory.GetFiles(folder, "PELSALIX_log-*.txt")));
-            Assert.Contains("Object reference not set", log);
+            Assert.Contains("The list went away", log);
         }
     }
 }

@@ -18,12 +18,16 @@ namespace SmartAndroidSln.Tests
             var today = DateTime.Today;
             var server = new ApiHandlers(app.Store);
 
-            Assert.Equal(app.Store.Holidays.Count(h => h.Date >= today && h.Date.Year == today.Year).ToString(), app.Text("fagmet_dashboard_info_HL_count"));
-            Assert.Equal("Upcoming Holidays", app.Text("fagmet_dashboard_info_HL_Description"));
-            Assert.Equal(Enumerable.Range(0, today.Day).Count(i => server.TimecardDay(app.Store.Emp(empid), today.AddDays(i + 1 - today.Day)).Status == "P").ToString(),
-                app.Text("fagmet_dashboard_info_TC_count"));
-            Assert.Equal(leaves, app.Shown("fagmet_dashboard_LL_PL_layout") ? app.Text("fagmet_dashboard_info_PL_count") : null);
-            Assert.Equal(regs, app.Shown("fagmet_dashboard_LL_Reg_layout") ? app.Text("fagmet_dashboard_info_Reg_count") : null);
+            // Shown as loaded, and again after a rotation.
+            for (int turn = 0; turn < 2; turn++, d.Rotate())
+            {
+                Assert.Equal(app.Store.Holidays.Count(h => h.Date >= today && h.Date.Year == today.Year).ToString(), app.Text("fagmet_dashboard_info_HL_count"));
+                Assert.Equal("Upcoming Holidays", app.Text("fagmet_dashboard_info_HL_Description"));
+                Assert.Equal(Enumerable.Range(0, today.Day).Count(i => server.TimecardDay(app.Store.Emp(empid), today.AddDays(i + 1 - today.Day)).Status == "P").ToString(),
+                    app.Text("fagmet_dashboard_info_TC_count"));
+                Assert.Equal(leaves, app.Shown("fagmet_dashboard_LL_PL_layout") ? app.Text("fagmet_dashboard_info_PL_count") : null);
+                Assert.Equal(regs, app.Shown("fagmet_dashboard_LL_Reg_layout") ? app.Text("fagmet_dashboard_info_Reg_count") : null);
+            }
             Assert.Null(d.TopDialog());
             Assert.Empty(d.Errors);
         }

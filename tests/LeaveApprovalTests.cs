@@ -36,6 +36,8 @@ namespace SmartAndroidSln.Tests
             d.Menu("Leave Approval");
             Assert.Equal("Select to Approve/Reject Leave", app.Text("textviewRECabsreport"));
             Assert.Equal(3, app.Rows(RecList));
+            d.Rotate();
+            Assert.Equal(3, app.Rows(RecList));
             string name = app.RowText(RecList, 0, "TextviewEmpName");
             var leave = app.Store.Leaves.Single(l => l.Status == "Pending" && app.Store.Emp(l.empid).Name == name);
 
@@ -156,10 +158,25 @@ namespace SmartAndroidSln.Tests
         {
             using var app = TestApp.SignedIn("rec1", "rec@123");
             var d = app.Device;
+            var pending = app.Store.Leaves.First(l => l.Status == "Pending");
             app.Store.Leaves.RemoveAll(l => l.Status == "Pending" || l.Status == "Recommended");
             d.Menu("Leave Approval");
             Assert.Equal("No items left to Approve", app.Text("textviewRECabsreport"));
             Assert.False(app.Shown(RecList));
+
+            // A leave that comes in later is listed on the way back from the month view; once it
+            // is recommended, nothing is left again.
+            app.Store.Leaves.Add(pending);
+            d.Click("View Consolidated Leaves");
+            app.PickMonth(DateTime.Today);
+            d.Click("View Leave Approval List");
+            Assert.Equal("Select to Approve/Reject Leave", app.Text("textviewRECabsreport"));
+            d.Item(RecList, 0);
+            d.DialogButton("Approve");
+            app.Answer();
+            Assert.Equal("No items left to Approve", app.Text("textviewRECabsreport"));
+            Assert.False(app.Shown(RecList));
+            app.Store.Leaves.Remove(pending);
 
             app.SwitchUser("hod1", "hod@123");
             d.Menu("Leave Approval");

@@ -30,6 +30,8 @@ namespace SmartAndroidSln.Tests
             d.Menu("Regularization Approval");
             Assert.Equal("Select to Approve/Reject Regularized items", app.Text("textViewREC_RegularizationApproval"));
             Assert.Equal(3, app.Rows(RecList));
+            d.Rotate();
+            Assert.Equal(3, app.Rows(RecList));
 
             var first = RecRow(app, 0);
             d.Item(RecList, 0);
@@ -97,6 +99,10 @@ namespace SmartAndroidSln.Tests
             Assert.False(app.Shown(HodList));
             AssertMonth(app, "frg_main_listview_hodconsolidatedview", "101");
             Assert.True(d.Find("frg_main_hod_btn_regularizationapproval").Enabled);
+
+            app.ServerUnavailable();
+            d.Click("frg_main_hod_btn_regularizationapproval");
+            Assert.Equal("No new Regularizations to be approved !!!", app.Text("frg_main_hod_fragmenttitle"));
             Assert.Empty(d.Errors);
         }
     }

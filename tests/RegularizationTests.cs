@@ -50,6 +50,7 @@ namespace SmartAndroidSln.Tests
             using var app = TestApp.SignedIn("emp1", "emp@123");
             var d = app.Device;
             d.Menu("Regularization");
+            d.Rotate();
             d.Click("btnViewRegularizedDays");
             Assert.Equal("Your Regularized Records", app.Text("textviewfragfinancialLeavesheading"));
             Assert.Equal(app.Store.Regularizations.Count(r => r.empid == "103"), app.Rows(List));

@@ -31,6 +31,8 @@ namespace SmartAndroidSln.Tests
             var d = app.Device;
             d.Menu("Time Card");
             AssertTimecardOf(app, "103");
+            d.Rotate();
+            AssertTimecardOf(app, "103");
             Assert.Equal("", app.Text("textViewsubempname"));
             Assert.Null(d.TopDialog());
             Assert.Empty(d.Errors);

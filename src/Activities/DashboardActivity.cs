@@ -22,7 +22,8 @@ namespace SmartAndroidSln.Activities
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.activity_dashboard);
-            ShowFragment(dashboard);
+            // After a rotation the fragment shown before comes back by itself.
+            if (savedInstanceState == null) ShowFragment(dashboard);
             StartService(new Intent(this, typeof(AutoFence)));
         }
 

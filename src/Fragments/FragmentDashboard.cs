@@ -49,18 +49,18 @@ namespace SmartAndroidSln.Fragments
         /// <summary>
         /// This runs before OnCreateView, yet it writes to views that OnCreateView looks up. It
         /// only works because the await returns after the view exists. If the fetch finished first,
-        /// the view fields would be null, the catch would swallow it and the dialog would stay
-        /// open.
+        /// the view fields would be null, and the catch would close the dialog and show the error.
         /// </summary>
         public override async void OnCreate(Bundle savedInstanceState)
         {
+            ProgressDialog pr = null;
             try
             {
                 base.OnCreate(savedInstanceState);
 
                 base.OnCreate(savedInstanceState);
                 globalContext = Activity;
-                ProgressDialog pr = new ProgressDialog(Activity);
+                pr = new ProgressDialog(Activity);
                 pr.SetMessage("Please wait...");
                 pr.SetCancelable(false);
                 pr.Show();
@@ -126,14 +126,16 @@ namespace SmartAndroidSln.Fragments
                 }
 
             }
-            // This is inside the try, so an exception above skips it and the non-cancelable dialog
-            // stays on screen.
-            pr.Hide();
+            // This is inside the try, so an exception above skips it; the catch closes the
+            // non-cancelable dialog then.
+            pr.Dismiss();
             }
             catch (System.Exception Exe1)
             {
-                // Errors are only logged at debug level; the user sees no message.
+                // Errors are logged at debug level and shown to the user.
                 Android.Util.Log.Debug("Dashboard", Exe1.Message.ToString());
+                pr?.Dismiss();
+                Toast.MakeText(Activity, Exe1.Message, ToastLength.Long).Show();
             }
         }
 
@@ -158,7 +160,7 @@ namespace SmartAndroidSln.Fragments
 
 
 
-            pr.Hide();
+            pr.Dismiss();
 
             // The picked employee's time card is shown in place of the dashboard.
             DialogFragmentTimecardEmployeeSelection dialog = DialogFragmentTimecardEmployeeSelection.NewInstance(delegate (string empdisplay)
@@ -202,6 +204,13 @@ namespace SmartAndroidSln.Fragments
             // panels show.
             linearlayoutHolidayList.Visibility = ViewStates.Gone;
             linearlayoutTimecarddata.Visibility = linearlayoutPL.Visibility = linearlayoutRegData.Visibility = ViewStates.Gone;
+
+            // A retained instance gets a new view after a rotation: the panels of the data loaded
+            // before show again, by the same "-1" rule as in OnCreate.
+            if (dashboarddata.InfoHLCount != null && dashboarddata.InfoHLCount != "-1") { linearlayoutHolidayList.Visibility = ViewStates.Visible; textViewInfoHLCount.Text = dashboarddata.InfoHLCount; textViewInfoHLDescription.Text = dashboarddata.InfoHLDescription; }
+            if (dashboarddata.InfoTCCount != null && dashboarddata.InfoTCCount != "-1") { linearlayoutTimecarddata.Visibility = ViewStates.Visible; textViewInfoTCCount.Text = dashboarddata.InfoTCCount; textViewInfoTCDescription.Text = dashboarddata.InfoTCDescription; }
+            if (dashboarddata.InfoPLCount != null && dashboarddata.InfoPLCount != "-1") { linearlayoutPL.Visibility = ViewStates.Visible; textViewInfoPLCount.Text = dashboarddata.InfoPLCount; textViewInfoPLDescription.Text = dashboarddata.InfoPLDescription; }
+            if (dashboarddata.InfoRegCount != null && dashboarddata.InfoRegCount != "-1") { linearlayoutRegData.Visibility = ViewStates.Visible; textViewInfoRegCount.Text = dashboarddata.InfoRegCount; textViewInfoRegDescription.Text = dashboarddata.InfoRegDescription; }
 
             btnInfoHLLinkLabel.Visibility = btnInfoTCLinkLabel.Visibility = btnInfoPLLinkLabel.Visibility = btnInfoRegLinkLabel.Visibility = ViewStates.Gone;
 

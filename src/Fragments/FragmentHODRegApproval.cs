@@ -88,16 +88,15 @@ namespace SmartAndroidSln.Fragments
                 _pr.SetCancelable(false);
                 _pr.Show();
 
-                // Admin user types get no list; only the dialog is shown and then hidden.
+                // Admin user types get no list; only the dialog is shown and then closed.
                 if (sharedPref.UserType.ToString() != "SUPERADMIN" && sharedPref.UserType.ToString() != "ADMIN")
                 {
                     // empid is stored as text and parsed here, so a non-numeric value throws
                     // inside the click handler.
                     var tskGetLeaveApprovallist = await GetHodRegApprovalList(Convert.ToInt32(sharedPref.empid.ToString()));
                     HODRegApprovalList = tskGetLeaveApprovallist;
-                    // A null result from the service would throw here, since only Count is
-                    // checked.
-                    if (HODRegApprovalList.Count > 0)
+                    // A null result from the service is treated like an empty one.
+                    if (HODRegApprovalList != null && HODRegApprovalList.Count > 0)
                     {
 
                         linearLayoutRegHodApproval.Visibility = ViewStates.Visible;
@@ -125,7 +124,7 @@ namespace SmartAndroidSln.Fragments
                         textViewRegFragTitle.Text = "No new Regularizations to be approved !!!";
                     }
                 }
-                _pr.Hide();
+                _pr.Dismiss();
             };
 
 
@@ -184,7 +183,7 @@ namespace SmartAndroidSln.Fragments
                     // data was found.
                     btnHodRegularizationApproval.Enabled = true;
                     btnHodRegularizationApproval.SetBackgroundResource(Resource.Drawable.layout_background_green_round_corner);
-                    _pr.Hide();
+                    _pr.Dismiss();
                 }
                 ).Show(FragmentManager, "DialogFragmentMonthYearPicker");
 

@@ -55,13 +55,14 @@ namespace SmartAndroidSln.Fragments
 
             sharedPref.ModuleName = "HODLeaveApproval";
 
-            // The dialog is built but never shown, so admins still reach the screen.
+            // Admins get a dialog that cannot be dismissed, so they cannot use the screen.
             if (sharedPref.UserType.ToString() == "SUPERADMIN" || sharedPref.UserType.ToString() == "ADMIN")
             {
                 Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(Activity);
                 builder.SetCancelable(false);
                 builder.SetTitle("Sorry");
                 builder.SetMessage("This section is for HOD purpose only");
+                builder.Show();
             }
 
         }
@@ -112,16 +113,16 @@ namespace SmartAndroidSln.Fragments
                 }
                 else
                 {
-                    // A null result clears the list but keeps the old adapter, so the rows shown
-                    // before are not refreshed.
+                    // A null result clears the list and the rows the old adapter showed from it.
                     HODLeaveApprovalList.Clear();
+                    adapterHODApprovalLeaves?.NotifyDataSetChanged();
                     linearlayoutViewConsolidatedleave.Visibility = ViewStates.Gone;
                     linearlayoutApproveLeave.Visibility = ViewStates.Visible;
                     textviewHeader.Text = "No leaves to be approved !!!";
                 }
 
 
-                _pr.Hide();
+                _pr.Dismiss();
             };
 
             // The default month label, for example "Mar 2024". The picker callback builds its own
@@ -178,7 +179,7 @@ namespace SmartAndroidSln.Fragments
                     buttonApproveLeaves.Enabled = true;
                     buttonApproveLeaves.SetBackgroundResource(Resource.Drawable.rowitemblue);
 
-                    _pr.Hide();
+                    _pr.Dismiss();
 
                 });
                 monthpicker.Show(FragmentManager, "DialogFragmentMonthYearPicker");

@@ -38,6 +38,7 @@ namespace SmartAndroidSln.Fragments
         Button buttonConsolidatedLeave;
         LinearLayout linearlayoutApproveLeave, linearlayoutViewConsolidatedleave;
         ListView listviewApprovalList;
+        EventHandler<AdapterView.ItemClickEventArgs> approvalItemClick;
         List<objConsolidatedLeaveView> consolidatedleaveList = new List<objConsolidatedLeaveView>();
 
         public FragmentRecommendLeaveApproval()
@@ -75,9 +76,9 @@ namespace SmartAndroidSln.Fragments
 
             //Sanction
             var rtn = await apl.GetRA1PendingLeaveApproval(sharedPref.empid);
-            // An empty result leaves the list without an adapter or click handler; it is wired up
-            // only when there are items.
-            if (rtn != null && rtn.Count() > 0)
+            // A successful load wires up the list and its click handler, even when nothing is
+            // pending yet, so leaves that come in later can be approved.
+            if (rtn != null)
             {
                 customAppliedLeavesAdapter = new CustomRecApprovalListAdapter(globalContext, rtn);
                 listviewApprovalList = _view.FindViewById<ListView>(Resource.Id.listviewApprovalList);
@@ -86,7 +87,7 @@ namespace SmartAndroidSln.Fragments
                 // The item handler reads customAppliedLeavesAdapter when a button is pressed, not
                 // when the handler is attached, so it always uses whatever adapter the last
                 // refresh set.
-                listviewApprovalList.ItemClick += (sender, e) =>
+                listviewApprovalList.ItemClick += approvalItemClick = (sender, e) =>
                 {
 
                     ProgressDialog _pr = new ProgressDialog(this.Activity);
@@ -140,9 +141,10 @@ namespace SmartAndroidSln.Fragments
                             customAppliedLeavesAdapter = new CustomRecApprovalListAdapter(globalContext, rtnRefresh);
                             listviewApprovalList.Adapter = customAppliedLeavesAdapter;
                             customAppliedLeavesAdapter.NotifyDataSetChanged();
+                            if (rtnRefresh.Count() == 0) { linearlayoutApproveLeave.Visibility = ViewStates.Gone; textviewHeader.Text = "No items left to Approve"; }
                         }
 
-                        _pr.Hide();
+                        _pr.Dismiss();
                         return;
                     });
                     // The negative button closes the dialog whatever happens, so with an empty
@@ -193,8 +195,9 @@ namespace SmartAndroidSln.Fragments
                                 customAppliedLeavesAdapter = new CustomRecApprovalListAdapter(globalContext, rtnRefresh);
                                 listviewApprovalList.Adapter = customAppliedLeavesAdapter;
                                 customAppliedLeavesAdapter.NotifyDataSetChanged();
+                                if (rtnRefresh.Count() == 0) { linearlayoutApproveLeave.Visibility = ViewStates.Gone; textviewHeader.Text = "No items left to Approve"; }
                             }
-                            _pr.Hide();
+                            _pr.Dismiss();
                         }
                         return;
                     });
@@ -212,7 +215,7 @@ namespace SmartAndroidSln.Fragments
                 linearlayoutViewConsolidatedleave.Visibility = ViewStates.Gone;
                 textviewHeader.Text = "Select to Approve/Reject Leave";
             }
-            else
+            if (rtn == null || rtn.Count() == 0)
             {
                 linearlayoutApproveLeave.Visibility = ViewStates.Gone;
                 textviewHeader.Text = "No items left to Approve";
@@ -220,7 +223,7 @@ namespace SmartAndroidSln.Fragments
             // The button caption also records the current mode; the click handler compares it to
             // choose what happens next.
             buttonConsolidatedLeave.Text = "View Consolidated Leaves";
-            pr.Hide();
+            pr.Dismiss();
 
         }
 
@@ -229,6 +232,11 @@ namespace SmartAndroidSln.Fragments
 
             // _view is stored because OnCreate's continuation reaches views through these fields.
             _view = inflater.Inflate(Resource.Layout.FragmentRECLeaveApproval, container, false);
+            globalContext = Activity;
+            listviewApprovalList = _view.FindViewById<ListView>(Resource.Id.listviewApprovalList);
+            // A retained instance gets a new view after a rotation: the loaded list and its click
+            // handler are put on it again.
+            if (approvalItemClick != null) { listviewApprovalList.Adapter = customAppliedLeavesAdapter; listviewApprovalList.ItemClick += approvalItemClick; }
 
             listviewRECConsolidatedLeaveView = _view.FindViewById<ListView>(Resource.Id.listviewRECConsolidatedLeaveView);
             textviewHeader = _view.FindViewById<TextView>(Resource.Id.textviewRECabsreport);
@@ -294,15 +302,14 @@ namespace SmartAndroidSln.Fragments
                                 // The caption switches even when nothing was found, so the next
                                 // press returns to the approval list.
                                 buttonConsolidatedLeave.Text = "View Leave Approval List";
-                                _pr.Hide();
+                                _pr.Dismiss();
                             }).Show(FragmentManager, "DialogFragmentMonthYearPicker");
                 }
                 else
                 {
                     if (buttonConsolidatedLeave.Text.ToLower() == "View Leave Approval List".ToLower())
                     {
-                        // This only resets visibility and header text; it does not rebuild the
-                        // list adapter or reattach the item handler.
+                        // This reloads the list and resets visibility and header text.
                         DisplayApprovalList();
 
                     }
@@ -312,8 +319,8 @@ namespace SmartAndroidSln.Fragments
         }
 
         /// <summary>
-        /// Reloads the pending list only to decide which section and header to show; the result is
-        /// discarded.
+        /// Reloads the pending list into the approval list and decides which section and header to
+        /// show.
         /// </summary>
         async void DisplayApprovalList()
         {
@@ -326,6 +333,8 @@ namespace SmartAndroidSln.Fragments
             var rtn = await apl.GetRA1PendingLeaveApproval(sharedPref.empid);
             if (rtn != null && rtn.Count() > 0)
             {
+                customAppliedLeavesAdapter = new CustomRecApprovalListAdapter(globalContext, rtn);
+                listviewApprovalList.Adapter = customAppliedLeavesAdapter;
                 linearlayoutApproveLeave.Visibility = ViewStates.Visible;
                 linearlayoutViewConsolidatedleave.Visibility = ViewStates.Gone;
                 textviewHeader.Text = "Select to Approve/Reject Leave";
@@ -337,7 +346,7 @@ namespace SmartAndroidSln.Fragments
                 textviewHeader.Text = "No items left to Approve";
             }
             buttonConsolidatedLeave.Text = "View Consolidated Leaves";
-            pr.Hide();
+            pr.Dismiss();
         }
 
         /// <summary>
@@ -383,7 +392,7 @@ namespace SmartAndroidSln.Fragments
             }
 
             buttonConsolidatedLeave.Text = "View Leave Approval List";
-            _pr.Hide();
+            _pr.Dismiss();
         }
     }
 }

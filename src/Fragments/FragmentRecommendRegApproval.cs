@@ -32,6 +32,7 @@ namespace SmartAndroidSln.Fragments
         LinearLayout linearLayoutRECViewConsolidatedView;
         ListView listviewRecREGApprovalList;
         ListView listviewRECConsolidatedLeaveList;
+        EventHandler<AdapterView.ItemClickEventArgs> approvalItemClick;
 
 
         CustomRecApprovalRegularizationListAdapter customRecRegApprovalListAdapter;
@@ -72,7 +73,7 @@ namespace SmartAndroidSln.Fragments
 
                 // Each row click builds a new dialog holding its own reason box, so text typed for
                 // one item never carries over to another.
-                listviewRecREGApprovalList.ItemClick += async delegate (object sender, AdapterView.ItemClickEventArgs e)
+                listviewRecREGApprovalList.ItemClick += approvalItemClick = async delegate (object sender, AdapterView.ItemClickEventArgs e)
                 {
                     var _pr2 = new ProgressDialog(Activity);
                     AlertDialog.Builder alert = new AlertDialog.Builder(Activity);
@@ -121,7 +122,7 @@ namespace SmartAndroidSln.Fragments
                             listviewRecREGApprovalList.Adapter = customRecRegApprovalListAdapter;
                             customRecRegApprovalListAdapter.NotifyDataSetChanged();
                         }
-                        _pr2.Hide();
+                        _pr2.Dismiss();
                     });
 
                     alert.SetNegativeButton("Reject", async (senderAlert, _args) =>
@@ -163,7 +164,7 @@ namespace SmartAndroidSln.Fragments
                                 listviewRecREGApprovalList.Adapter = customRecRegApprovalListAdapter;
                                 customRecRegApprovalListAdapter.NotifyDataSetChanged();
                             }
-                            _pr2.Hide();
+                            _pr2.Dismiss();
 
 
                         }
@@ -186,13 +187,14 @@ namespace SmartAndroidSln.Fragments
 
 
             }
-            _pr.Hide();
+            _pr.Dismiss();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container,
              Bundle savedInstanceState)
         {
             _view = inflater.Inflate(Resource.Layout.fragmentrecommendregapproval, container, false);
+            globalContext = Activity;
 
             btnRecRegOption = _view.FindViewById<Button>(Resource.Id.btnREC_REG_ApproveReject);
             textviewheader = _view.FindViewById<TextView>(Resource.Id.textViewREC_RegularizationApproval);
@@ -200,6 +202,9 @@ namespace SmartAndroidSln.Fragments
             linearLayoutRECViewConsolidatedView = _view.FindViewById<LinearLayout>(Resource.Id.linearlayout_REC_Consolidate);
             listviewRecREGApprovalList = _view.FindViewById<ListView>(Resource.Id.listview_RECListView);
             listviewRECConsolidatedLeaveList = _view.FindViewById<ListView>(Resource.Id.lv_REC_EmployeesUnderHODConsolidatedvalues);
+            // A retained instance gets a new view after a rotation: the loaded list and its click
+            // handler are put on it again.
+            if (approvalItemClick != null) { listviewRecREGApprovalList.Adapter = customRecRegApprovalListAdapter; listviewRecREGApprovalList.ItemClick += approvalItemClick; }
             linearLayoutRECViewConsolidatedView.Visibility = ViewStates.Gone;
             btnRecRegOption.Text = "Go to Consolidated Regularization View";
             btnRecRegOption.Click += delegate
@@ -260,7 +265,7 @@ namespace SmartAndroidSln.Fragments
                             textviewheader.Text = "No Data found";
                         }
 
-                        _pr.Hide();
+                        _pr.Dismiss();
 
                     }).Show(FragmentManager, "DialogFragmentMonthYearPicker");
                     // The text flips as soon as the picker opens, before a month is chosen;
@@ -331,7 +336,7 @@ namespace SmartAndroidSln.Fragments
                 textviewheader.Text = "No Data found";
             }
 
-            _pr.Hide();
+            _pr.Dismiss();
         }
 
     }

@@ -66,7 +66,7 @@ namespace SmartAndroidSln.Fragments
                 }
             }
 
-            pr.Hide();
+            pr.Dismiss();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -87,8 +87,9 @@ namespace SmartAndroidSln.Fragments
             lnrlytInTime.Visibility = ViewStates.Gone;
             lnrlytOutTime.Visibility = ViewStates.Gone;
 
-            // Hidden until at least one earlier request is found.
-            btnViewRegularizedDays.Visibility = ViewStates.Gone;
+            // Hidden until at least one earlier request is found; a retained instance keeps its
+            // list across a rotation.
+            btnViewRegularizedDays.Visibility = RegularizationEntryList != null && RegularizationEntryList.Count > 0 ? ViewStates.Visible : ViewStates.Gone;
 
             //creating the time type list and binding it to spinner
             List<string> ListTimeType = new List<string>();
@@ -285,10 +286,10 @@ namespace SmartAndroidSln.Fragments
                 else
                 {
                     DisplayReturnMessage(ErrorMessage);
-                    pr.Hide();
+                    pr.Dismiss();
                 }
 
-                pr.Hide();
+                pr.Dismiss();
             };
 
             btnViewRegularizedDays.Click += delegate

@@ -81,14 +81,14 @@ namespace SmartAndroidSln.Fragments
             _objGetTimeCardreturn = await apl.GetTimecard(_empid, _usertype, fromdate, todate);
 
             // On a null result no adapter is set, the list stays empty, and the dialog is still
-            // hidden below.
+            // closed below.
             if (_objGetTimeCardreturn != null)
             {
                 adapter = new TimeCardLVAdapter(globalContext, _objGetTimeCardreturn);
                 mListView = _view.FindViewById<ListView>(Resource.Id.lvTimeCardView);
                 mListView.Adapter = adapter;
             }
-            _pr.Hide();
+            _pr.Dismiss();
         }
         public static FragmentTimecard NewInstance()
         {
@@ -100,6 +100,9 @@ namespace SmartAndroidSln.Fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             _view = inflater.Inflate(Resource.Layout.fragmenttimecard, container, false);
+            // A retained instance gets a new view after a rotation: the loaded card is put on it again.
+            mListView = _view.FindViewById<ListView>(Resource.Id.lvTimeCardView);
+            mListView.Adapter = adapter;
             // The sub-employee name view is filled only in sub-employee mode; otherwise it keeps
             // its layout text.
             if (sharedPref.IsSubEmpForTimeCardEnabled)

@@ -56,7 +56,7 @@ namespace Android.App
         public View CurrentFocus { get; internal set; }
         public FragmentManager FragmentManager => fragmentManager ??= new FragmentManager(this);
 
-        internal void PerformCreate() => OnCreate(null);
+        internal void PerformCreate(Bundle savedInstanceState = null) => OnCreate(savedInstanceState);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
@@ -89,8 +89,22 @@ namespace Android.App
     public class FragmentManager : Java.Lang.Object
     {
         internal readonly Activity Activity;
+        /// <summary>The fragment shown in each container, by the container's id.</summary>
+        internal readonly Dictionary<int, Fragment> Shown = new Dictionary<int, Fragment>();
         internal FragmentManager(Activity activity) { Activity = activity; }
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(Activity);
+
+        /// <summary>Runs OnCreate (unless create is false) then OnCreateView and puts the view in the container.</summary>
+        internal void Show(int containerViewId, Fragment fragment, Bundle savedInstanceState = null, bool create = true)
+        {
+            var container = (ViewGroup)Activity.FindViewById(containerViewId);
+            container.RemoveAllViews();
+            fragment.Activity = Activity;
+            if (create) fragment.OnCreate(savedInstanceState);
+            fragment.View = fragment.OnCreateView(LayoutInflater.From(Activity), container, savedInstanceState);
+            if (fragment.View != null) container.AddView(fragment.View);
+            Shown[containerViewId] = fragment;
+        }
     }
 
     public class FragmentTransaction : Java.Lang.Object
@@ -104,15 +118,7 @@ namespace Android.App
         /// <summary>Runs OnCreate then OnCreateView and puts the view in the container.</summary>
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag)
         {
-            steps.Add(() =>
-            {
-                var container = (ViewGroup)activity.FindViewById(containerViewId);
-                container.RemoveAllViews();
-                fragment.Activity = activity;
-                fragment.OnCreate(null);
-                fragment.View = fragment.OnCreateView(LayoutInflater.From(activity), container, null);
-                if (fragment.View != null) container.AddView(fragment.View);
-            });
+            steps.Add(() => activity.FragmentManager.Show(containerViewId, fragment));
             return this;
         }
 

@@ -145,6 +145,25 @@ namespace AndroidDevice
             else CurrentActivity?.OnBackPressed();
         });
 
+        /// <summary>
+        /// The device is rotated: the current activity is destroyed (its dialogs close) and created
+        /// again with a saved state, and each fragment it showed goes back in its container, as
+        /// Android does. A retained fragment (RetainInstance) comes back as the same instance and
+        /// only gets OnCreateView; any other is made anew and gets OnCreate too.
+        /// </summary>
+        public void Rotate() => Act(() =>
+        {
+            var old = CurrentActivity;
+            var activity = (Activity)Activator.CreateInstance(old.GetType());
+            activity.Intent = old.Intent;
+            Activities[Activities.IndexOf(old)] = activity;
+            Dialogs.RemoveAll(d => d.Context == old);
+            var state = new Android.OS.Bundle();
+            activity.PerformCreate(state);
+            foreach (var (id, f) in old.FragmentManager.Shown)
+                activity.FragmentManager.Show(id, f.RetainInstance ? f : (Fragment)Activator.CreateInstance(f.GetType()), state, !f.RetainInstance);
+        });
+
         public void Network(bool on) => NetworkOn = on;
         public void Location(bool on) => LocationOn = on;
 

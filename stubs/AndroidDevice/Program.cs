@@ -66,6 +66,7 @@ while ((line = Console.ReadLine()) != null)
                 foreach (var f in device.Geofences) Console.WriteLine($"geofence {f.RequestId} {f.Latitude},{f.Longitude} r={f.Radius}");
                 foreach (var al in device.Alarms) Console.WriteLine($"alarm every {al.Interval} ms -> {al.Operation.Intent.Action}");
                 break;
+            case "rotate": device.Rotate(); break;
             case "restart": device.Restart(); break;
             case "quit": device.Dispose(); return;
             default: Console.WriteLine("unknown command " + w[0]); break;

@@ -76,7 +76,8 @@ namespace SmartAndroidSln.Fragments.Units
             if (datepickertype == "ApplyLeave")
             {
                 dialog.DatePicker.SetMinDate(new DateTime(2005, 1, 1));
-                dialog.DatePicker.SetMaxDate(new DateTime(2025, 1, 1));
+                // Leave can be applied for up to a year ahead.
+                dialog.DatePicker.SetMaxDate(DateTime.Today.AddYears(1));
             }
             dialog.SetMessage(Settitle);
             dialog.UpdateDate(currently);

@@ -119,10 +119,8 @@ namespace SmartAndroidSln.Fragments.Units
 
             if (DialogClosed != null)
             {
-                // SelectedMonth and SelectedYear come from the args object made in OnCreate, which
-                // nothing here fills, so both are null; the chosen value goes out only through the
-                // handler.
-                DialogClosed(this, new _DialogFragMoreEventArgs { ReturnValue = "Dana Here", SelectedMonth = _DialogFragMoreEventArgs.SelectedMonth, SelectedYear = _DialogFragMoreEventArgs.SelectedYear });
+                // Subscribers get the chosen month and year, and the "Month-Year" text the handler gets.
+                DialogClosed(this, new _DialogFragMoreEventArgs { ReturnValue = _month + "-" + _year, SelectedMonth = _month, SelectedYear = _year });
             }
         }
     }
