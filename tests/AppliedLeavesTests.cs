@@ -47,5 +47,19 @@ namespace SmartAndroidSln.Tests
             Assert.Equal(new[] { "Recommended", "Sanctioned" }, app.Column(List, "TextviewLeaveStatus").OrderBy(s => s));
             Assert.Empty(d.Errors);
         }
+
+        [Fact]
+        public void ALeaveRecommendedMeanwhileCannotBePulledBackAfterAReload()
+        {
+            using var app = TestApp.SignedIn("emp1", "emp@123");
+            var d = app.Device;
+            d.Menu("Applied Leaves");
+            int row = RowOf(app, "Pending");
+            app.Store.Leaves.Single(l => l.empid == "103" && l.Status == "Pending").Status = "Recommended";   // by the recommender
+            Assert.Equal("Leave Cancellation Request Sent Successfully", Press(app, "Sanctioned", "Leave Cancellation Request"));
+            Assert.Equal("Recommended", app.RowText(List, row, "TextviewLeaveStatus"));
+            Assert.False(d.Row(List, row).FindViewById(d.IdOf("buttonPullback")).Enabled);
+            Assert.Empty(d.Errors);
+        }
     }
 }

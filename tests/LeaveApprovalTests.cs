@@ -91,12 +91,14 @@ namespace SmartAndroidSln.Tests
             Assert.Equal(4, app.Rows(HodList));
 
             var first = HodRow(app, 0);
+            d.RowType(HodList, 1, "meditTextRejReason", "Typed for the leave in row 1");
             d.RowClick(HodList, 0, "buttonLeaveApproveReject");
             Assert.Equal("Select APPROVE / REJECT", d.TopDialog().TitleText);
             d.DialogButton("Approve");
             Assert.Equal("Leave Sanctioned Successfully", app.Answer().message);
             Assert.Equal(("Sanctioned", DateTime.Today), (first.Status, first.ActionDate_HOD));
             Assert.Equal(3, app.Rows(HodList));
+            Assert.Equal("", app.RowText(HodList, 1, "meditTextRejReason"));   // row 1 shows another leave now
 
             var second = HodRow(app, 1);
             d.RowType(HodList, 1, "meditTextRejReason", "No cover that week");

@@ -75,12 +75,14 @@ namespace SmartAndroidSln.Tests
             Assert.Equal(3, app.Rows(HodList));
 
             var first = HodRow(app, 0);
+            d.RowType(HodList, 1, "edittextregReject", "Typed for the record in row 1");
             d.RowClick(HodList, 0, "buttonApproveReject");
             Assert.Equal("Select APPROVE / REJECT", d.TopDialog().TitleText);
             d.DialogButton("Approve");
             Assert.Equal("Regularization Sanctioned Successfully", app.Answer().message);
             Assert.Equal("Sanctioned", first.Status);
             Assert.Equal(2, app.Rows(HodList));
+            Assert.Equal("", app.RowText(HodList, 1, "edittextregReject"));   // row 1 shows another record now
 
             var second = HodRow(app, 1);
             d.RowType(HodList, 1, "edittextregReject", "Not at the site that day");

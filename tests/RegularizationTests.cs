@@ -72,6 +72,23 @@ namespace SmartAndroidSln.Tests
         }
 
         [Fact]
+        public void PullingBackAnEntryRecommendedMeanwhileShowsTheServersRefusal()
+        {
+            using var app = TestApp.SignedIn("emp1", "emp@123");
+            var d = app.Device;
+            d.Menu("Regularization");
+            d.Click("btnViewRegularizedDays");
+            int row = Array.IndexOf(app.Column(List, "tv_reg_status"), "Pending");
+            var record = app.Store.Regularizations.Single(r => r.empid == "103" && r.Status == "Pending");
+            record.Status = "Recommended";   // by the recommender, while the list still shows it Pending
+            d.RowClick(List, row, "btn_regularize_pullback");
+            d.DialogButton("Yes");
+            Assert.Equal("False-A Recommended regularization cannot be removed", app.Answer().message);
+            Assert.Contains(record, app.Store.Regularizations);
+            Assert.Empty(d.Errors);
+        }
+
+        [Fact]
         public void EachMissingOrWrongFieldIsNamedInTurnAndNothingIsSent()
         {
             using var app = TestApp.SignedIn("emp1", "emp@123");

@@ -86,9 +86,9 @@ namespace SmartAndroidSln.CustomAdapterClass
                         alert.SetTitle("Confirmation");
                         alert.SetMessage("Do you want to pullback the applied the leave (" + holder.mTextviewLeaveFromDate.Text.ToString().Trim() + " - " + holder.mTextviewLeaveToDate.Text.ToString().Trim() + ")?");
                     }
-                    // Reads LeaveList[position] from the position of the first bind, not the row
-                    // now shown, unlike the holder fields around it.
-                    if (holder.mTextviewLeaveStatus.Text.ToString().Trim() == "Sanctioned" && Convert.ToBoolean(LeaveList[position].CancelRequest) == false)
+                    // Reads CancelRequest of the leave the row now shows, found by the holder's
+                    // entry id like the holder fields around it.
+                    if (holder.mTextviewLeaveStatus.Text.ToString().Trim() == "Sanctioned" && Convert.ToBoolean(LeaveList.Find(x => x.LeaveEntryId == holder.mleaveentryId).CancelRequest) == false)
                     {
                         alert.SetTitle("Confirmation");
                         alert.SetMessage("Do you want to cancel the sanctioned leave (" + holder.mTextviewLeaveFromDate.Text.ToString().Trim() + " - " + holder.mTextviewLeaveToDate.Text.ToString().Trim() + ")?");
@@ -136,7 +136,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                             }
                         }
 
-                        pr.Hide();
+                        pr.Dismiss();
                     });
                     alert.SetNegativeButton("No", delegate { });
                     alert.Create().Show();
@@ -161,8 +161,10 @@ namespace SmartAndroidSln.CustomAdapterClass
             holder.mleaveentryId = LeaveList[position].LeaveEntryId;
             holder.mleaveCode = LeaveList[position].LeaveCode;
 
-            // Statuses other than these three leave the button text and Enabled state from the
-            // last row this recycled view showed.
+            // Statuses other than these three get the button as first inflated: "PullBack",
+            // disabled, whatever the last row this recycled view showed.
+            holder.mbuttonPullback.Text = "PullBack";
+            holder.mbuttonPullback.Enabled = false;
             if (LeaveList[position].Status.ToString() == "Rejected" || LeaveList[position].Status.ToString() == "Pending" || LeaveList[position].Status.ToString() == "Sanctioned")
             {
                 if (LeaveList[position].Status.ToString() == "Pending")

@@ -86,10 +86,9 @@ namespace SmartAndroidSln.CustomAdapterClass
             // row.
             mCheckBoxCompOffLeaves.SetOnCheckedChangeListener(null);
 
-            // This is a substring test on the serialized JSON text, not a comparison of list
-            // entries, so any date whose text appears anywhere in the stored string counts as
+            // The stored list is read back, and only an entry with exactly this date counts as
             // picked.
-            if (sharedPref.serializedSelectedCompoffDate.Contains(mCompOffList[position].CoDate))
+            if (JsonConvert.DeserializeObject<List<objGetEmployeeReturn>>(sharedPref.serializedSelectedCompoffDate)?.Any(x => x.CoDate == mCompOffList[position].CoDate) == true)
             {
                 mCheckBoxCompOffLeaves.Checked = true;
             }
@@ -136,16 +135,16 @@ namespace SmartAndroidSln.CustomAdapterClass
                     }
 
                     // Duplicate guard: checking an already stored date adds nothing.
-                    if (!tempCompOffList.Any(x => x.CoDate.Contains(name)))
+                    if (!tempCompOffList.Any(x => x.CoDate == name))
                     {
                         tempCompOffList.Add(new objGetEmployeeReturn { CoDate = name });
                     }
                 }
                 else
                 {
-                    // Unchecking assumes the date is already stored; FindIndex returns -1 when it
-                    // is absent, and RemoveAt(-1) throws.
-                    tempCompOffList.RemoveAt(tempCompOffList.FindIndex(x => x.CoDate.Contains(name)));
+                    // Unchecking removes the entries with exactly this date; a date not stored
+                    // removes nothing.
+                    tempCompOffList.RemoveAll(x => x.CoDate == name);
                 }
 
                 

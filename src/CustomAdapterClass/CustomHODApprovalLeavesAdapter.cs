@@ -123,7 +123,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                             dialogSuccess.SetPositiveButton("OK", delegate { });
                             dialogSuccess.Create().Show();
                         }
-                        pr.Hide();
+                        pr.Dismiss();
                     });
                     alert.SetNegativeButton("Reject", async (_nsenderAlert, _nargs) =>
                     {
@@ -131,9 +131,8 @@ namespace SmartAndroidSln.CustomAdapterClass
                         pr.SetMessage("Please wait...");
                         pr.SetCancelable(false);
                         pr.Show();
-                        // An empty reason blocks the request; a reason made only of spaces passes
-                        // this check.
-                        if (!string.IsNullOrEmpty(holder.meditTextRejReason.Text.ToString()))
+                        // An empty reason, or one made only of spaces, blocks the request.
+                        if (!string.IsNullOrWhiteSpace(holder.meditTextRejReason.Text.ToString()))
                         {
                             var re = await apl.HODApproveRejectLeave(holder.mleaveentryId.ToString(), sharedPref.empid, holder.meditTextRejReason.Text.ToString(), "Reject");
                             if (re != null)
@@ -143,8 +142,8 @@ namespace SmartAndroidSln.CustomAdapterClass
                                 {
                                     HODApprovalList = list;
                                     NotifyDataSetChanged();
-                                    // The reason box is cleared only after a successful reload,
-                                    // since the recycled view may next show a different employee.
+                                    // The reason box is cleared after a successful reload, since
+                                    // the recycled view may next show a different employee.
                                     holder.meditTextRejReason.Text = "";
                                 }
                                 else
@@ -172,7 +171,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                             dialogInvalidPassWord.SetPositiveButton("OK", delegate { });
                             dialogInvalidPassWord.Create().Show();
                         }
-                        pr.Hide();
+                        pr.Dismiss();
                     });
                     alert.Create().Show();
                 };
@@ -193,6 +192,9 @@ namespace SmartAndroidSln.CustomAdapterClass
             holder.mTextviewLeaveDays.Text = HODApprovalList[position].Days;
             holder.mTextviewLeaveReason.Text = HODApprovalList[position].Reason;
             holder.mTextviewLeaveAppliedDate.Text = Convert.ToDateTime(HODApprovalList[position].Appdate).ToString("dd-MMM-yyyy");
+            // A reason typed for another leave does not stay in the row now showing this one.
+            if (holder.mleaveentryId != HODApprovalList[position].LeaveEntryId)
+                holder.meditTextRejReason.Text = "";
             holder.mleaveentryId = HODApprovalList[position].LeaveEntryId;
             holder.mempcode = HODApprovalList[position].Empcode;
 

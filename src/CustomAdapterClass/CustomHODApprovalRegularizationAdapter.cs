@@ -132,7 +132,7 @@ namespace SmartAndroidSln.CustomAdapterClass
 
                                 break;
                         }
-                        pr.Hide();
+                        pr.Dismiss();
                     });
 
                     builder.SetNegativeButton("Reject", async delegate (object _nsenderAlert, DialogClickEventArgs _nargs)
@@ -144,9 +144,9 @@ namespace SmartAndroidSln.CustomAdapterClass
 
                         switch (holder.meditTextRejReason.Text)
                         {
-                            // Rejection needs a non-empty reason typed in this row's text box;
+                            // Rejection needs a non-blank reason typed in this row's text box;
                             // otherwise the manager is told to fill it in and no call is made.
-                            case var value when !string.IsNullOrEmpty(holder.meditTextRejReason.Text.ToString()):
+                            case var value when !string.IsNullOrWhiteSpace(holder.meditTextRejReason.Text.ToString()):
 
                                 var _hodRegRejected = await apl.Reg_HODApproveRejectRegularization(holder.mRecordId.ToString(), sharedPref.empid, sharedPref.UserId, "Reject", holder.meditTextRejReason.Text);
 
@@ -194,7 +194,7 @@ namespace SmartAndroidSln.CustomAdapterClass
 
                                 break;
                         }
-                        pr.Hide();
+                        pr.Dismiss();
                     });
 
                     builder.Create().Show();
@@ -220,6 +220,9 @@ namespace SmartAndroidSln.CustomAdapterClass
             holder.mTextviewRegReason.Text = HODApprovalList[position].Reason;
             holder.mTextviewRegAppliedDate.Text = Convert.ToDateTime(HODApprovalList[position].CreatedDate).ToString("dd-MMM-yyyy");
 
+            // A reason typed for another record does not stay in the row now showing this one.
+            if (holder.mRecordId != HODApprovalList[position].RecordId)
+                holder.meditTextRejReason.Text = "";
             holder.mRecordId = HODApprovalList[position].RecordId;
             holder.mempId = HODApprovalList[position].empid;
 

@@ -119,7 +119,7 @@ namespace SmartAndroidSln.CustomAdapterClass
 
                                 AlertDialog.Builder alert_1 = new AlertDialog.Builder(mcontext);
                                        
-                                alert_1.SetMessage("Removed Successfully");
+                                alert_1.SetMessage(cancel);
                                 alert_1.SetCancelable(false);
 
                                 alert_1.SetPositiveButton("OK", (__senderAlert, __args) =>
@@ -141,7 +141,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                             }
 
                         }
-                        pr.Hide();
+                        pr.Dismiss();
                         return;
                     });
                     alert.SetNegativeButton("No", (_nsenderAlert, _nargs) =>
@@ -171,8 +171,10 @@ namespace SmartAndroidSln.CustomAdapterClass
             holder.mTextviewRegStatus.Text = RegularizedEntryList[position].Status;
             holder.recordId = RegularizedEntryList[position].RecordId;
 
-            // Status must not be null here. Any status other than these three leaves the button
-            // text and enabled state from whichever row last used this recycled view.
+            // Status must not be null here. Any status other than these three gets the button as
+            // first inflated: "PullBack", disabled, whatever row last used this recycled view.
+            holder.mbuttonPullback.Text = "PullBack";
+            holder.mbuttonPullback.Enabled = false;
             if (RegularizedEntryList[position].Status.ToString() == "Rejected" || RegularizedEntryList[position].Status.ToString() == "Pending" || RegularizedEntryList[position].Status.ToString() == "Sanctioned")
             {
                 if (RegularizedEntryList[position].Status.ToString() == "Pending")
