@@ -175,7 +175,7 @@ namespace SmartAndroidSln
                     Statuses status;
                     // Above API 23 the fine-location runtime permission is checked first. At or
                     // below API 23 the code only checks that a location provider is on.
-                    if ((int)Android.OS.Build.VERSION.SdkInt > 23)
+                    if (Android.OS.Build.VERSION.SdkInt > BuildVersionCodes.M)
                     {
                         if (CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Permission.Granted)
                         {

@@ -67,10 +67,10 @@ namespace SmartAndroidSln.Activities
                     ShowAppliedLeaves();
                     break;
                 case "Leave Approval":
-                    ShowFragment(IsHOD ? new FragmentHodLeaveApproval() : (Fragment)new FragmentRecommendLeaveApproval());
+                    ShowFragment(IsHOD ? new FragmentHodLeaveApproval() : new FragmentRecommendLeaveApproval());
                     break;
                 case "Regularization Approval":
-                    ShowFragment(IsHOD ? new FragmentHODRegApproval() : (Fragment)new FragmentRecommendRegApproval());
+                    ShowFragment(IsHOD ? new FragmentHODRegApproval() : new FragmentRecommendRegApproval());
                     break;
             }
             return true;

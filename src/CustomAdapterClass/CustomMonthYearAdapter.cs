@@ -63,7 +63,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                 view = new ViewHolder();
                 convertView = LayoutInflater.From(mcontext).Inflate(Resource.Layout.monthyear_selectortemplate, null);
 
-                view.mTextviewselector = (TextView)convertView.FindViewById<TextView>(Resource.Id.textviewsecltor);
+                view.mTextviewselector = convertView.FindViewById<TextView>(Resource.Id.textviewsecltor);
 
                 // Storing the holder avoids a FindViewById lookup on every bind.
                 convertView.Tag = view;

@@ -209,7 +209,7 @@ namespace SmartAndroidSln.Fragments
             if (view != null)
             {
                 InputMethodManager inputManager = (InputMethodManager)Activity.GetSystemService(Android.Content.Context.InputMethodService);
-                inputManager.HideSoftInputFromWindow(view.WindowToken, 0);
+                inputManager.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
             }
         }
 

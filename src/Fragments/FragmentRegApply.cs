@@ -302,7 +302,7 @@ namespace SmartAndroidSln.Fragments
             if (v != null)
             {
                 InputMethodManager inputManager = (InputMethodManager)Activity.GetSystemService(Android.Content.Context.InputMethodService);
-                inputManager.HideSoftInputFromWindow(v.WindowToken, 0);
+                inputManager.HideSoftInputFromWindow(v.WindowToken, HideSoftInputFlags.None);
             }
             return _view;
         }
