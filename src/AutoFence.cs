@@ -121,18 +121,14 @@ namespace SmartAndroidSln
                                 IsRegularCheckIn = Convert.ToBoolean(_objParams.RegularCheckIn.ToString());
                                 sharedPref.SetFParams(IsAutoFence, IsFenceCheckIn, IsRegularCheckIn);
 
-                                var _IsAutoFence = sharedPref.IsAutoFence;
-                                var _IsFenceCheckIn = sharedPref.IsFenceCheckIn;
                                 Log.Debug(TAG, "InsideforeachFparamData");
                             }
                             Log.Debug(TAG, "AfterforeachFparamData");
-                            var IsAutoFence_SP = sharedPref.IsAutoFence;
-                            var IsFenceCheckIn_SP = sharedPref.IsFenceCheckIn;
 
                             // Fences are registered only when the site list was built without
                             // error, holds at least one site (a request with no geofences is
                             // refused) and the stored AutoFence flag is on.
-                            if (PopulateGeofenceList().GetAwaiter().GetResult() && IsAutoFence_SP && mGeofenceList.Count > 0)
+                            if (PopulateGeofenceList().GetAwaiter().GetResult() && sharedPref.IsAutoFence && mGeofenceList.Count > 0)
                             {
                                 Log.Debug(TAG, "InsidebGPS");
                                 // Kick off the request to build GoogleApiClient.
@@ -256,12 +252,9 @@ namespace SmartAndroidSln
                     mGeofencesAdded = true;
                 }
                 Toast.MakeText(this, GetString(mGeofencesAdded ? Resource.String.geofences_added : Resource.String.geofences_removed), ToastLength.Short).Show();
-                string serviceString = Context.AlarmService;
-                AlarmManager alarmManager = (AlarmManager)GetSystemService(serviceString);
+                AlarmManager alarmManager = (AlarmManager)GetSystemService(Context.AlarmService);
                 Intent i = new Intent("com.company.ACTION_START_SERVICE");
                 PendingIntent pi = PendingIntent.GetBroadcast(this, 0, i, PendingIntentFlags.UpdateCurrent);
-                long SCAN_INTERVAL = 1000 * 10;
-                long currenttimealarm = SystemClock.ElapsedRealtime();
                 Log.Debug(TAG, "Stopping Alarm BroadCast");
                 alarmManager.Cancel(pi);
                 pi.Cancel();
@@ -399,8 +392,7 @@ namespace SmartAndroidSln
 
                 return;
             }
-            string serviceString = Context.AlarmService;
-            AlarmManager alarmManager = (AlarmManager)GetSystemService(serviceString);
+            AlarmManager alarmManager = (AlarmManager)GetSystemService(Context.AlarmService);
             Intent i = new Intent("com.company.ACTION_START_SERVICE");
             PendingIntent pi = PendingIntent.GetBroadcast(this, 0, i, PendingIntentFlags.UpdateCurrent);
             long SCAN_INTERVAL = 1000 * 10; //triggers every 10 sec

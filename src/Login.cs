@@ -183,7 +183,7 @@ namespace SmartAndroidSln
                 // file per day.
                 string pathToNewFile = System.IO.Path.Combine("" + Android.OS.Environment.ExternalStorageDirectory + "/" + "MyFolder" + "", "PELSALIX_log-{Date}.txt");
                 if (!System.IO.Directory.Exists(Android.OS.Environment.ExternalStorageDirectory + "/" + "MyFolder"))
-                { var direct = new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory + "/" + "MyFolder").Mkdirs(); }
+                { new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory + "/" + "MyFolder").Mkdirs(); }
                 /*
                  * Create Logger Object
                  */

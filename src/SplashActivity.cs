@@ -89,8 +89,7 @@ namespace SmartAndroidSln
                         Finish();
                     });
 
-                    Dialog dialog = adb.Create();
-                    dialog.Show();
+                    adb.Create().Show();
                 }
 
                 // This runs after either branch, so the spinner is closed even when the network

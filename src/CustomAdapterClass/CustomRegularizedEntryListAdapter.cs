@@ -98,9 +98,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                     }
                     alert.SetPositiveButton("Yes", async (_senderAlert, _args) =>
                     {
-                        ProgressDialog pr;
-
-                        pr = new ProgressDialog(mcontext);
+                        ProgressDialog pr = new ProgressDialog(mcontext);
                         pr.SetMessage("Please wait...");
                         pr.SetCancelable(false);
                         pr.Show();
@@ -114,8 +112,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                             List<objGetEmployeeReturn> newlist = await apl.Reg_GetManualSanctionEntry(sharedPref.empid.ToString());
                             if (newlist != null)
                             {
-                                string object_getempreglist = JsonConvert.SerializeObject(newlist);
-                                sharedPref.serializedEmpRegularizedManualEntryList = object_getempreglist;
+                                sharedPref.serializedEmpRegularizedManualEntryList = JsonConvert.SerializeObject(newlist);
 
                                 AlertDialog.Builder alert_1 = new AlertDialog.Builder(mcontext);
                                        

@@ -148,15 +148,11 @@ namespace SmartAndroidSln.Fragments
             pr.SetCancelable(false);
             pr.Show();
 
-            string Emp_id = sharedPref.empid.ToString();
-            string UserType = sharedPref.UserType.ToString();
-            string UserId = sharedPref.UserId.ToString();
-
             // The range covers the current calendar month, e.g. for mid-March 2024 it is 1 Mar to
             // 31 Mar (first of next month minus one day).
             DateTime date1 = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
             DateTime date2 = date1.AddMonths(1).AddDays(-1);
-            _objGetEmployeeReturn = await apl.GetEmployeesList(Emp_id, UserType, UserId, date1, date2);
+            _objGetEmployeeReturn = await apl.GetEmployeesList(sharedPref.empid, sharedPref.UserType, sharedPref.UserId, date1, date2);
 
 
 

@@ -93,8 +93,7 @@ namespace SmartAndroidSln.Fragments
                 {
                     // empid is stored as text and parsed here, so a non-numeric value throws
                     // inside the click handler.
-                    var tskGetLeaveApprovallist = await GetHodRegApprovalList(Convert.ToInt32(sharedPref.empid.ToString()));
-                    HODRegApprovalList = tskGetLeaveApprovallist;
+                    HODRegApprovalList = await GetHodRegApprovalList(Convert.ToInt32(sharedPref.empid.ToString()));
                     // A null result from the service is treated like an empty one.
                     if (HODRegApprovalList != null && HODRegApprovalList.Count > 0)
                     {
@@ -149,10 +148,9 @@ namespace SmartAndroidSln.Fragments
                     _pr.Show();
 
 
-                    var tskleaveDetails = await apl.GetEmpUnderHOD_ConsolidatedRegularizationView(sharedPref.empid, d);
-                    if (tskleaveDetails != null)
+                    var returnedlist = await apl.GetEmpUnderHOD_ConsolidatedRegularizationView(sharedPref.empid, d);
+                    if (returnedlist != null)
                     {
-                        List<objConsolidatedLeaveView> returnedlist = tskleaveDetails;
                         if (returnedlist.Count() > 0)
                         {
                             HODRegconsolidatedList = returnedlist;
@@ -195,13 +193,11 @@ namespace SmartAndroidSln.Fragments
 
         private async Task<List<objGetEmployeeReturn>> GetHodRegApprovalList(int empid)
         {
-            var tskleaveDetails = await apl.Reg_GetHodRegApprovalList(empid.ToString());
-            var returnlist = tskleaveDetails;
+            var returnlist = await apl.Reg_GetHodRegApprovalList(empid.ToString());
 
             // The approval list is also stored as JSON in shared preferences, so it can be read
             // elsewhere without another call to the server.
-            string serializedlist = JsonConvert.SerializeObject(returnlist);
-            sharedPref.serializedEmpRegularizedManualEntryList = serializedlist;
+            sharedPref.serializedEmpRegularizedManualEntryList = JsonConvert.SerializeObject(returnlist);
 
             return returnlist;
         }

@@ -129,8 +129,7 @@ namespace SmartAndroidSln.Fragments
                             {
                                 return;
                             });
-                            Dialog chargedialog = dialogLocGPSOFF.Create();
-                            chargedialog.Show();
+                            dialogLocGPSOFF.Create().Show();
                         }
 
                         // A null refresh keeps the old adapter, so an approved row stays visible
@@ -163,8 +162,7 @@ namespace SmartAndroidSln.Fragments
                             {
                                 return;
                             });
-                            Dialog chargedialog = dialogLocGPSOFF.Create();
-                            chargedialog.Show();
+                            dialogLocGPSOFF.Create().Show();
                         }
                         else
                         {
@@ -186,8 +184,7 @@ namespace SmartAndroidSln.Fragments
                             {
                                 return;
                             });
-                            Dialog chargedialog = dialogLocGPSOFF.Create();
-                            chargedialog.Show();
+                            dialogLocGPSOFF.Create().Show();
 
                             var rtnRefresh = await apl.GetRA1PendingLeaveApproval(sharedPref.empid);
                             if (rtnRefresh != null)

@@ -108,9 +108,6 @@ namespace SmartAndroidSln.Fragments
             // submitted.
             spinnerRegTimeType.ItemSelected += (sender, e) =>
             {
-                var spinnerFontColor = (Spinner)sender;
-
-
                 // The placeholder clears the selection, so IsValid rejects the request until a
                 // real type is picked.
                 if (e.Position.ToString() == "0")
@@ -256,7 +253,7 @@ namespace SmartAndroidSln.Fragments
 
                                 // The mail goes out after the message is shown, and its result is
                                 // ignored.
-                                string sRetValue1 = await InformByMail(MailTo, ProceedFlag);
+                                await InformByMail(MailTo, ProceedFlag);
                             }
                             else if (!Convert.ToBoolean(ProceedFlag) && !string.IsNullOrEmpty(Message))
                             {
@@ -467,8 +464,7 @@ namespace SmartAndroidSln.Fragments
             }
             string reason = EditTextRegReason.Text.ToString();
 
-            string sRetValue = await apl.Reg_IUManualSanctionEntry(empid.ToString(), date, todate, weeekoffToDate, timetype, reason, intime, outtime, sharedPref.UserId.ToString());
-            return sRetValue;
+            return await apl.Reg_IUManualSanctionEntry(empid.ToString(), date, todate, weeekoffToDate, timetype, reason, intime, outtime, sharedPref.UserId.ToString());
         }
 
         private void DisplayReturnMessage(string errorMessage)
@@ -496,8 +492,7 @@ namespace SmartAndroidSln.Fragments
 
         private async Task<string> InformByMail(string mailTo, string proceedFlag)
         {
-            string sRetValue = await apl.Reg_InformByMail(mailTo, proceedFlag,sharedPref.empid.ToString());
-            return sRetValue;
+            return await apl.Reg_InformByMail(mailTo, proceedFlag,sharedPref.empid.ToString());
         }
         private void DisplayRegularizedList()
         {

@@ -86,8 +86,7 @@ namespace SmartAndroidSln.Fragments.Units
                         string _itemLower = item.empdisplay.ToString().ToLower();
                         string _txtEmployeeSearchText = e.Text.ToString().ToLower();
 
-                        bool val = _itemLower.Contains(_txtEmployeeSearchText);
-                        if (val == true)
+                        if (_itemLower.Contains(_txtEmployeeSearchText))
                         {
                             // Only empdisplay and empid are copied into the filtered items.
                             _tempobjGetEmployeeReturn.Add(new objGetEmployeeReturn { empdisplay = item.empdisplay, empid = item.empid });
