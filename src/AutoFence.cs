@@ -144,7 +144,7 @@ namespace SmartAndroidSln
                         }
                         catch (System.Exception ex)
                         {
-                            Log.Debug(TAG, ex.Message.ToString());
+                            Log.Debug(TAG, ex.Message);
                         }
                     }
                     else

@@ -57,8 +57,8 @@ namespace SmartAndroidSln
                 message = "";
                 // Only the first missing field gets a message. The password check runs only when
                 // the username passed, so focus lands on the first empty field.
-                if (string.IsNullOrEmpty(ETUserName.Text.ToString())) { message = "Please Enter Username"; ETUserName.Focusable = true; ETUserName.FocusableInTouchMode = true; ETUserName.RequestFocus();ETUserName.SetCursorVisible(true); canconnect = false; }
-                if (string.IsNullOrEmpty(ETPassword.Text.ToString()) && string.IsNullOrEmpty(message)) { message = "Please Enter Password"; ETPassword.Focusable = true; ETPassword.FocusableInTouchMode = true; ETPassword.RequestFocus();ETPassword.SetCursorVisible(true); canconnect = false; }
+                if (string.IsNullOrEmpty(ETUserName.Text)) { message = "Please Enter Username"; ETUserName.Focusable = true; ETUserName.FocusableInTouchMode = true; ETUserName.RequestFocus();ETUserName.SetCursorVisible(true); canconnect = false; }
+                if (string.IsNullOrEmpty(ETPassword.Text) && string.IsNullOrEmpty(message)) { message = "Please Enter Password"; ETPassword.Focusable = true; ETPassword.FocusableInTouchMode = true; ETPassword.RequestFocus();ETPassword.SetCursorVisible(true); canconnect = false; }
                 
                 if (canconnect == true)
                 {
@@ -85,7 +85,7 @@ namespace SmartAndroidSln
                             val = await apl.ValidateLogin(um);
                         }
                         catch (Exception ex) {
-                            Android.Util.Log.Debug("weltara", ex.Message.ToString());
+                            Android.Util.Log.Debug("weltara", ex.Message);
                             message = ex.Message;
                         }
                         try
@@ -188,7 +188,7 @@ namespace SmartAndroidSln
                  * Create Logger Object
                  */
                 using var log = new Serilog.LoggerConfiguration().WriteTo.RollingFile(pathToNewFile).CreateLogger();
-                log.Information(exception.Message.ToString());
+                log.Information(exception.Message);
             }
             catch { }
         }

@@ -81,22 +81,22 @@ namespace SmartAndroidSln.CustomAdapterClass
                     alert.SetCancelable(false);
                     // Branches on the status text shown in the row, which is also what is sent to
                     // the server as the action.
-                    if (holder.mTextviewLeaveStatus.Text.ToString().Trim() == "Pending")
+                    if (holder.mTextviewLeaveStatus.Text.Trim() == "Pending")
                     {
                         alert.SetTitle("Confirmation");
-                        alert.SetMessage("Do you want to pullback the applied the leave (" + holder.mTextviewLeaveFromDate.Text.ToString().Trim() + " - " + holder.mTextviewLeaveToDate.Text.ToString().Trim() + ")?");
+                        alert.SetMessage("Do you want to pullback the applied the leave (" + holder.mTextviewLeaveFromDate.Text.Trim() + " - " + holder.mTextviewLeaveToDate.Text.Trim() + ")?");
                     }
                     // Reads CancelRequest of the leave the row now shows, found by the holder's
                     // entry id like the holder fields around it.
-                    if (holder.mTextviewLeaveStatus.Text.ToString().Trim() == "Sanctioned" && Convert.ToBoolean(LeaveList.Find(x => x.LeaveEntryId == holder.mleaveentryId).CancelRequest) == false)
+                    if (holder.mTextviewLeaveStatus.Text.Trim() == "Sanctioned" && Convert.ToBoolean(LeaveList.Find(x => x.LeaveEntryId == holder.mleaveentryId).CancelRequest) == false)
                     {
                         alert.SetTitle("Confirmation");
-                        alert.SetMessage("Do you want to cancel the sanctioned leave (" + holder.mTextviewLeaveFromDate.Text.ToString().Trim() + " - " + holder.mTextviewLeaveToDate.Text.ToString().Trim() + ")?");
+                        alert.SetMessage("Do you want to cancel the sanctioned leave (" + holder.mTextviewLeaveFromDate.Text.Trim() + " - " + holder.mTextviewLeaveToDate.Text.Trim() + ")?");
                     }
-                    if (holder.mTextviewLeaveStatus.Text.ToString().Trim() == "Rejected")
+                    if (holder.mTextviewLeaveStatus.Text.Trim() == "Rejected")
                     {
                         alert.SetTitle("Confirmation");
-                        alert.SetMessage("Do you want to delete the rejected leave (" + holder.mTextviewLeaveFromDate.Text.ToString().Trim() + " - " + holder.mTextviewLeaveToDate.Text.ToString().Trim() + ")?");
+                        alert.SetMessage("Do you want to delete the rejected leave (" + holder.mTextviewLeaveFromDate.Text.Trim() + " - " + holder.mTextviewLeaveToDate.Text.Trim() + ")?");
                     }
 
                     alert.SetPositiveButton("Yes", async (_senderAlert, _args) =>
@@ -108,10 +108,10 @@ namespace SmartAndroidSln.CustomAdapterClass
 
                         // Sends the user id and the HR email id from preferences along with the
                         // row's entry id, status and leave code.
-                        var re = await apl.CancelLeaveRequest(holder.mleaveentryId.ToString(), sharedPref.UserId, holder.mTextviewLeaveStatus.Text.ToString().Trim(), holder.mleaveCode.ToString(), sharedPref.HREmailId);
+                        var re = await apl.CancelLeaveRequest(holder.mleaveentryId.ToString(), sharedPref.UserId, holder.mTextviewLeaveStatus.Text.Trim(), holder.mleaveCode.ToString(), sharedPref.HREmailId);
                         if (re != null)
                         {
-                            var list = await apl.GetLeaveEntry(Convert.ToString(sharedPref.empid), Convert.ToString(sharedPref.Fyear));
+                            var list = await apl.GetLeaveEntry(sharedPref.empid, sharedPref.Fyear);
                             if (list != null)
                             {
                                 // The cached JSON copy of the leave list is kept in step with the

@@ -132,9 +132,9 @@ namespace SmartAndroidSln.CustomAdapterClass
                         pr.SetCancelable(false);
                         pr.Show();
                         // An empty reason, or one made only of spaces, blocks the request.
-                        if (!string.IsNullOrWhiteSpace(holder.meditTextRejReason.Text.ToString()))
+                        if (!string.IsNullOrWhiteSpace(holder.meditTextRejReason.Text))
                         {
-                            var re = await apl.HODApproveRejectLeave(holder.mleaveentryId.ToString(), sharedPref.empid, holder.meditTextRejReason.Text.ToString(), "Reject");
+                            var re = await apl.HODApproveRejectLeave(holder.mleaveentryId.ToString(), sharedPref.empid, holder.meditTextRejReason.Text, "Reject");
                             if (re != null)
                             {
                                 var list = await apl.GetLeaveHOD(sharedPref.empid);
@@ -166,7 +166,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                             holder.meditTextRejReason.SetCursorVisible(true);
                             AlertDialog.Builder dialogInvalidPassWord = new AlertDialog.Builder(mcontext);
                             dialogInvalidPassWord.SetTitle("Fill Rejection Reason for ");
-                            dialogInvalidPassWord.SetMessage("Employee : " + holder.mTextviewLeaveEmpName.Text.ToString() + ", for Date :" + holder.mTextviewLeaveAppliedDate.Text.ToString());
+                            dialogInvalidPassWord.SetMessage("Employee : " + holder.mTextviewLeaveEmpName.Text + ", for Date :" + holder.mTextviewLeaveAppliedDate.Text);
                             dialogInvalidPassWord.SetCancelable(false);
                             dialogInvalidPassWord.SetPositiveButton("OK", delegate { });
                             dialogInvalidPassWord.Create().Show();

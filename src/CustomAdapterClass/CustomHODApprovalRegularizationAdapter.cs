@@ -146,7 +146,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                         {
                             // Rejection needs a non-blank reason typed in this row's text box;
                             // otherwise the manager is told to fill it in and no call is made.
-                            case var value when !string.IsNullOrWhiteSpace(holder.meditTextRejReason.Text.ToString()):
+                            case var value when !string.IsNullOrWhiteSpace(holder.meditTextRejReason.Text):
 
                                 var _hodRegRejected = await apl.Reg_HODApproveRejectRegularization(holder.mRecordId.ToString(), sharedPref.empid, sharedPref.UserId, "Reject", holder.meditTextRejReason.Text);
 
@@ -187,7 +187,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                                 holder.meditTextRejReason.SetCursorVisible(true);
                                 Android.App.AlertDialog.Builder hodNotRejectedBuilder = new Android.App.AlertDialog.Builder(mcontext);
                                 hodNotRejectedBuilder.SetTitle("Fill Rejection Reason for ");
-                                hodNotRejectedBuilder.SetMessage("Employee : " + holder.mTextviewRegEmpName.Text.ToString() + ", for Date :" + holder.mTextviewRegAppliedFor.Text.ToString());
+                                hodNotRejectedBuilder.SetMessage("Employee : " + holder.mTextviewRegEmpName.Text + ", for Date :" + holder.mTextviewRegAppliedFor.Text);
                                 hodNotRejectedBuilder.SetCancelable(false);
                                 hodNotRejectedBuilder.SetPositiveButton("OK", delegate (object __senderAlert, DialogClickEventArgs __args) { });
                                 hodNotRejectedBuilder.Create().Show();

@@ -72,7 +72,7 @@ namespace SmartAndroidSln.CustomAdapterClass
             {
                 view = (ViewHolder)convertView.Tag;
             }
-            view.mTextviewselector.Text = Convert.ToString(listselector[position]);
+            view.mTextviewselector.Text = listselector[position];
             return convertView;
         }
         public override void NotifyDataSetChanged()

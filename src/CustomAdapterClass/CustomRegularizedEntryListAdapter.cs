@@ -85,16 +85,16 @@ namespace SmartAndroidSln.CustomAdapterClass
                     alert.SetCancelable(false);
                     // The dialog text is chosen from the status text now on screen; a status other
                     // than Pending or Rejected leaves the dialog with no title or message.
-                    if (holder.mTextviewRegStatus.Text.ToString().Trim() == "Pending")
+                    if (holder.mTextviewRegStatus.Text.Trim() == "Pending")
                     {
                         alert.SetTitle("Confirmation");
-                        alert.SetMessage("Do you want to Pullback this Punch (" + holder.mTextviewRegFromDate.Text.ToString().Trim() + "  " + holder.mTextviewRegOperation.Text.ToString().Trim() + ")?");
+                        alert.SetMessage("Do you want to Pullback this Punch (" + holder.mTextviewRegFromDate.Text.Trim() + "  " + holder.mTextviewRegOperation.Text.Trim() + ")?");
                     }
 
-                    if (holder.mTextviewRegStatus.Text.ToString().Trim() == "Rejected")
+                    if (holder.mTextviewRegStatus.Text.Trim() == "Rejected")
                     {
                         alert.SetTitle("Confirmation");
-                        alert.SetMessage("Do you want to delete the Rejected Punch (" + holder.mTextviewRegFromDate.Text.ToString().Trim() + "  " + holder.mTextviewRegOperation.Text.ToString().Trim() + ")?");
+                        alert.SetMessage("Do you want to delete the Rejected Punch (" + holder.mTextviewRegFromDate.Text.Trim() + "  " + holder.mTextviewRegOperation.Text.Trim() + ")?");
                     }
                     alert.SetPositiveButton("Yes", async (_senderAlert, _args) =>
                     {
@@ -109,7 +109,7 @@ namespace SmartAndroidSln.CustomAdapterClass
                         {
                             // After a successful cancel the whole list is fetched again and cached
                             // in preferences, so other screens reading that cache see the change.
-                            List<objGetEmployeeReturn> newlist = await apl.Reg_GetManualSanctionEntry(sharedPref.empid.ToString());
+                            List<objGetEmployeeReturn> newlist = await apl.Reg_GetManualSanctionEntry(sharedPref.empid);
                             if (newlist != null)
                             {
                                 sharedPref.serializedEmpRegularizedManualEntryList = JsonConvert.SerializeObject(newlist);

@@ -67,8 +67,8 @@ namespace SmartAndroidSln.Fragments
 
                 // Only these three user types load widget data; any other type leaves all four
                 // panels hidden and only closes the dialog.
-                if (sharedPref.UserType.ToString() == "EMPLOYEE" || sharedPref.UserType.ToString() == "HOD"
-                    || sharedPref.UserType.ToString() == "RECOMMEND")
+                if (sharedPref.UserType == "EMPLOYEE" || sharedPref.UserType == "HOD"
+                    || sharedPref.UserType == "RECOMMEND")
                 {
 
                     var tskGetDashboard = await apl.Dashboard_WidgetData(sharedPref.empid, sharedPref.UserType);
@@ -133,7 +133,7 @@ namespace SmartAndroidSln.Fragments
             catch (System.Exception Exe1)
             {
                 // Errors are logged at debug level and shown to the user.
-                Android.Util.Log.Debug("Dashboard", Exe1.Message.ToString());
+                Android.Util.Log.Debug("Dashboard", Exe1.Message);
                 pr?.Dismiss();
                 Toast.MakeText(Activity, Exe1.Message, ToastLength.Long).Show();
             }

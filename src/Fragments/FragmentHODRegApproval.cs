@@ -89,11 +89,11 @@ namespace SmartAndroidSln.Fragments
                 _pr.Show();
 
                 // Admin user types get no list; only the dialog is shown and then closed.
-                if (sharedPref.UserType.ToString() != "SUPERADMIN" && sharedPref.UserType.ToString() != "ADMIN")
+                if (sharedPref.UserType != "SUPERADMIN" && sharedPref.UserType != "ADMIN")
                 {
                     // empid is stored as text and parsed here, so a non-numeric value throws
                     // inside the click handler.
-                    HODRegApprovalList = await GetHodRegApprovalList(Convert.ToInt32(sharedPref.empid.ToString()));
+                    HODRegApprovalList = await GetHodRegApprovalList(Convert.ToInt32(sharedPref.empid));
                     // A null result from the service is treated like an empty one.
                     if (HODRegApprovalList != null && HODRegApprovalList.Count > 0)
                     {

@@ -56,7 +56,7 @@ namespace SmartAndroidSln.Fragments
             sharedPref.ModuleName = "HODLeaveApproval";
 
             // Admins get a dialog that cannot be dismissed, so they cannot use the screen.
-            if (sharedPref.UserType.ToString() == "SUPERADMIN" || sharedPref.UserType.ToString() == "ADMIN")
+            if (sharedPref.UserType == "SUPERADMIN" || sharedPref.UserType == "ADMIN")
             {
                 Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(Activity);
                 builder.SetCancelable(false);

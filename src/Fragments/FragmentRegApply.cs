@@ -57,9 +57,9 @@ namespace SmartAndroidSln.Fragments
 
             // Only these three user types have an employee id to look requests up by. Other types
             // skip the fetch and the view button stays hidden.
-            if (sharedPref.UserType.ToString() == "EMPLOYEE" || sharedPref.UserType.ToString() == "HOD" || sharedPref.UserType.ToString() == "RECOMMEND")
+            if (sharedPref.UserType == "EMPLOYEE" || sharedPref.UserType == "HOD" || sharedPref.UserType == "RECOMMEND")
             {
-                RegularizationEntryList = await GetRegEntry(Convert.ToInt32(sharedPref.empid.ToString()));
+                RegularizationEntryList = await GetRegEntry(Convert.ToInt32(sharedPref.empid));
                 if (RegularizationEntryList != null && RegularizationEntryList.Count > 0)
                 {
                     btnViewRegularizedDays.Visibility = ViewStates.Visible;
@@ -110,14 +110,14 @@ namespace SmartAndroidSln.Fragments
             {
                 // The placeholder clears the selection, so IsValid rejects the request until a
                 // real type is picked.
-                if (e.Position.ToString() == "0")
+                if (e.Position == 0)
                 {
                     TimeTypeSelected = "";
                     lnrlytInTime.Visibility = ViewStates.Gone;
                     lnrlytOutTime.Visibility = ViewStates.Gone;
                 }
 
-                if (e.Position.ToString() == "1")
+                if (e.Position == 1)
                 {
                     TimeTypeSelected = "INTIME";
                     lnrlytInTime.Visibility = ViewStates.Visible;
@@ -125,20 +125,20 @@ namespace SmartAndroidSln.Fragments
 
 
                 }
-                if (e.Position.ToString() == "2")
+                if (e.Position == 2)
                 {
                     TimeTypeSelected = "OUTTIME";
                     lnrlytInTime.Visibility = ViewStates.Gone;
                     lnrlytOutTime.Visibility = ViewStates.Visible;
                 }
-                if (e.Position.ToString() == "3")
+                if (e.Position == 3)
                 {
                     TimeTypeSelected = "INOUTTIME";
                     lnrlytInTime.Visibility = ViewStates.Visible;
                     lnrlytOutTime.Visibility = ViewStates.Visible;
 
                 }
-                if (e.Position.ToString() == "4")
+                if (e.Position == 4)
                 {
                     TimeTypeSelected = "WEEKOFF";
                     lnrlytInTime.Visibility = ViewStates.Gone;
@@ -224,23 +224,23 @@ namespace SmartAndroidSln.Fragments
                             // optional mail recipient, for example "True-Saved Successfully-x". A
                             // message that itself contains '-' gets cut at that point.
                             string[] data = sRetValue.Split('-');
-                            ProceedFlag = data[0].ToString();
-                            Message = data[1].ToString();
+                            ProceedFlag = data[0];
+                            Message = data[1];
 
                             if (data.Count() > 2)
                             {
-                                MailTo = Convert.ToString(data[2]);
+                                MailTo = data[2];
                             }
 
                             // Convert.ToBoolean accepts only "True" or "False" (any case). Any
                             // other first field throws.
                             if (Convert.ToBoolean(ProceedFlag))
                             {
-                                if (sharedPref.UserType.ToString() == "EMPLOYEE" || sharedPref.UserType.ToString() == "HOD" || sharedPref.UserType.ToString() == "RECOMMEND")
+                                if (sharedPref.UserType == "EMPLOYEE" || sharedPref.UserType == "HOD" || sharedPref.UserType == "RECOMMEND")
                                 {
                                     // The list is refreshed only when the fetch returns data, so a
                                     // failed fetch keeps the old list shown.
-                                    List<objGetEmployeeReturn> entries = await GetRegEntry(Convert.ToInt32(sharedPref.empid.ToString()));
+                                    List<objGetEmployeeReturn> entries = await GetRegEntry(Convert.ToInt32(sharedPref.empid));
                                     if (entries != null)
                                     {
                                         RegularizationEntryList = entries;
@@ -271,8 +271,8 @@ namespace SmartAndroidSln.Fragments
                             // The reply has no "Successfully" in it, so the text after the first
                             // '-' is shown. A reply with no '-' throws on data[1].
                             string[] data = sRetValue.Split('-');
-                            ProceedFlag = data[0].ToString();
-                            Message = data[1].ToString();
+                            ProceedFlag = data[0];
+                            Message = data[1];
 
                             ErrorMessage = Message;
                             DisplayReturnMessage(ErrorMessage);
@@ -414,10 +414,10 @@ namespace SmartAndroidSln.Fragments
         public async Task<string> IUManualSanctionEntry()
         {
             int empid = 0;
-            if (sharedPref.UserType.ToString() == "EMPLOYEE" || sharedPref.UserType.ToString() == "HOD" || sharedPref.UserType.ToString() == "RECOMMEND")
+            if (sharedPref.UserType == "EMPLOYEE" || sharedPref.UserType == "HOD" || sharedPref.UserType == "RECOMMEND")
             {
                 // Other user types submit with an empid of 0.
-                empid = Convert.ToInt32(sharedPref.empid.ToString());
+                empid = Convert.ToInt32(sharedPref.empid);
             }
 
             string date = regularizeFromDate;
@@ -462,9 +462,9 @@ namespace SmartAndroidSln.Fragments
                 weeekoffToDate = regularizeToDate;
 
             }
-            string reason = EditTextRegReason.Text.ToString();
+            string reason = EditTextRegReason.Text;
 
-            return await apl.Reg_IUManualSanctionEntry(empid.ToString(), date, todate, weeekoffToDate, timetype, reason, intime, outtime, sharedPref.UserId.ToString());
+            return await apl.Reg_IUManualSanctionEntry(empid.ToString(), date, todate, weeekoffToDate, timetype, reason, intime, outtime, sharedPref.UserId);
         }
 
         private void DisplayReturnMessage(string errorMessage)
@@ -492,7 +492,7 @@ namespace SmartAndroidSln.Fragments
 
         private async Task<string> InformByMail(string mailTo, string proceedFlag)
         {
-            return await apl.Reg_InformByMail(mailTo, proceedFlag,sharedPref.empid.ToString());
+            return await apl.Reg_InformByMail(mailTo, proceedFlag,sharedPref.empid);
         }
         private void DisplayRegularizedList()
         {

@@ -131,12 +131,12 @@ namespace SmartAndroidSln.Fragments.Units
                             // and the click appears to do nothing.
                             if (noOfDaysApplicable == 1)
                             {
-                                Toast.MakeText(Activity, Convert.ToString("You are applicable for selecting only " + noOfDaysApplicable + " day"), ToastLength.Long).Show();
+                                Toast.MakeText(Activity, "You are applicable for selecting only " + noOfDaysApplicable + " day", ToastLength.Long).Show();
                             }
 
                             if (noOfDaysApplicable > 1)
                             {
-                                Toast.MakeText(Activity, Convert.ToString("You are applicable for selecting only " + noOfDaysApplicable + " no. of days"), ToastLength.Long).Show();
+                                Toast.MakeText(Activity, "You are applicable for selecting only " + noOfDaysApplicable + " no. of days", ToastLength.Long).Show();
                             }
                         }
                         
@@ -145,7 +145,7 @@ namespace SmartAndroidSln.Fragments.Units
                     {
                         // Any failure, including a null deserialized list when nothing has been
                         // stored, ends here with a fixed error code.
-                        Toast.MakeText(Activity, Convert.ToString("Error No:kloaus127"), ToastLength.Long).Show();
+                        Toast.MakeText(Activity, "Error No:kloaus127", ToastLength.Long).Show();
                     }
                 };
             }
