@@ -110,10 +110,10 @@ namespace SmartAndroidSln.CustomAdapterClass
             List<objGetEmployeeReturn> tempCompOffList = new List<objGetEmployeeReturn>();
             SharedPreferenceHelperClass sharedPref = new SharedPreferenceHelperClass();
 
-            public CheckedChangeListener(Context _context, List<objGetEmployeeReturn> TEMPCOMPOFFLIST)
+            public CheckedChangeListener(Context _context, List<objGetEmployeeReturn> compOffList)
             {
                 context = _context;
-                tempCompOffList = TEMPCOMPOFFLIST;
+                tempCompOffList = compOffList;
                
             }
 
@@ -123,7 +123,7 @@ namespace SmartAndroidSln.CustomAdapterClass
             /// </summary>
             public void OnCheckedChanged(CompoundButton buttonView, bool isChecked)
             {
-                string name = buttonView.Tag.ToString();
+                string coDate = buttonView.Tag.ToString();
 
                 tempCompOffList = JsonConvert.DeserializeObject<List<objGetEmployeeReturn>>(sharedPref.serializedSelectedCompoffDate);
 
@@ -135,16 +135,16 @@ namespace SmartAndroidSln.CustomAdapterClass
                     }
 
                     // Duplicate guard: checking an already stored date adds nothing.
-                    if (!tempCompOffList.Any(x => x.CoDate == name))
+                    if (!tempCompOffList.Any(x => x.CoDate == coDate))
                     {
-                        tempCompOffList.Add(new objGetEmployeeReturn { CoDate = name });
+                        tempCompOffList.Add(new objGetEmployeeReturn { CoDate = coDate });
                     }
                 }
                 else
                 {
                     // Unchecking removes the entries with exactly this date; a date not stored
                     // removes nothing.
-                    tempCompOffList.RemoveAll(x => x.CoDate == name);
+                    tempCompOffList.RemoveAll(x => x.CoDate == coDate);
                 }
 
                 

@@ -164,12 +164,12 @@ namespace SmartAndroidSln.CustomAdapterClass
                             // Nothing is sent on this path; the message names the row so the user
                             // can see which box needs the reason.
                             holder.meditTextRejReason.SetCursorVisible(true);
-                            AlertDialog.Builder dialogInvalidPassWord = new AlertDialog.Builder(mcontext);
-                            dialogInvalidPassWord.SetTitle("Fill Rejection Reason for ");
-                            dialogInvalidPassWord.SetMessage("Employee : " + holder.mTextviewLeaveEmpName.Text + ", for Date :" + holder.mTextviewLeaveAppliedDate.Text);
-                            dialogInvalidPassWord.SetCancelable(false);
-                            dialogInvalidPassWord.SetPositiveButton("OK", delegate { });
-                            dialogInvalidPassWord.Create().Show();
+                            AlertDialog.Builder dialogReasonRequired = new AlertDialog.Builder(mcontext);
+                            dialogReasonRequired.SetTitle("Fill Rejection Reason for ");
+                            dialogReasonRequired.SetMessage("Employee : " + holder.mTextviewLeaveEmpName.Text + ", for Date :" + holder.mTextviewLeaveAppliedDate.Text);
+                            dialogReasonRequired.SetCancelable(false);
+                            dialogReasonRequired.SetPositiveButton("OK", delegate { });
+                            dialogReasonRequired.Create().Show();
                         }
                         pr.Dismiss();
                     });

@@ -130,12 +130,12 @@ namespace SmartAndroidSln.Fragments
             // non-cancelable dialog then.
             pr.Dismiss();
             }
-            catch (System.Exception Exe1)
+            catch (System.Exception ex)
             {
                 // Errors are logged at debug level and shown to the user.
-                Android.Util.Log.Debug("Dashboard", Exe1.Message);
+                Android.Util.Log.Debug("Dashboard", ex.Message);
                 pr?.Dismiss();
-                Toast.MakeText(Activity, Exe1.Message, ToastLength.Long).Show();
+                Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
             }
         }
 

@@ -31,7 +31,7 @@ namespace SmartAndroidSln.Fragments
         ListView listviewHODRegConsolidatedList;
 
         CustomHODApprovalRegularizationAdapter adapterCustomHODApprovalRegularization;
-        CustomHODConsolidatedRegularizationViewAdapter adapterCustomHODApprovalConsilidatedRegularization;
+        CustomHODConsolidatedRegularizationViewAdapter adapterCustomHODConsolidatedRegularization;
 
         Android.Views.View _view;
         Android.Content.Context globalContext;
@@ -156,8 +156,8 @@ namespace SmartAndroidSln.Fragments
                             HODRegconsolidatedList = returnedlist;
                             linearLayoutRegHodApproval.Visibility = ViewStates.Gone;
                             linearLayoutRegHODConsolidatedView.Visibility = ViewStates.Visible;
-                            adapterCustomHODApprovalConsilidatedRegularization = new CustomHODConsolidatedRegularizationViewAdapter(Activity, HODRegconsolidatedList);
-                            listviewHODRegConsolidatedList.Adapter = adapterCustomHODApprovalConsilidatedRegularization;
+                            adapterCustomHODConsolidatedRegularization = new CustomHODConsolidatedRegularizationViewAdapter(Activity, HODRegconsolidatedList);
+                            listviewHODRegConsolidatedList.Adapter = adapterCustomHODConsolidatedRegularization;
                             textViewRegFragTitle.Text = " Regularization View  : " + month;
 
                         }

@@ -31,7 +31,7 @@ namespace SmartAndroidSln.Fragments
         Context globalContext;
         SharedPreferenceHelperClass sharedPref = new SharedPreferenceHelperClass();
         AppComLogic apl = new AppComLogic();
-        CustomRecApprovalListAdapter customAppliedLeavesAdapter;
+        CustomRecApprovalListAdapter recApprovalListAdapter;
         CustomHODConsolidatedLeaveAdapter adapterRECConsolidatedLeaveView;
         ListView listviewRECApprovalLeaves, listviewRECConsolidatedLeaveView;
         TextView textviewHeader;
@@ -80,11 +80,11 @@ namespace SmartAndroidSln.Fragments
             // pending yet, so leaves that come in later can be approved.
             if (rtn != null)
             {
-                customAppliedLeavesAdapter = new CustomRecApprovalListAdapter(globalContext, rtn);
+                recApprovalListAdapter = new CustomRecApprovalListAdapter(globalContext, rtn);
                 listviewApprovalList = _view.FindViewById<ListView>(Resource.Id.listviewApprovalList);
-                listviewApprovalList.Adapter = customAppliedLeavesAdapter;
+                listviewApprovalList.Adapter = recApprovalListAdapter;
 
-                // The item handler reads customAppliedLeavesAdapter when a button is pressed, not
+                // The item handler reads recApprovalListAdapter when a button is pressed, not
                 // when the handler is attached, so it always uses whatever adapter the last
                 // refresh set.
                 listviewApprovalList.ItemClick += approvalItemClick = (sender, e) =>
@@ -104,7 +104,7 @@ namespace SmartAndroidSln.Fragments
                     dialog.SetTitle("Confirm Leave Approval");
                     // FromDate and ToDate are parsed with the device culture, then shown as
                     // day-month-year, for example 05-03-2024.
-                    dialog.SetMessage("Approve " + customAppliedLeavesAdapter[e.Position].Name + " Leave from (" + Convert.ToDateTime(customAppliedLeavesAdapter[e.Position].FromDate).ToString("dd-MM-yyyy") + ") To (" + Convert.ToDateTime(customAppliedLeavesAdapter[e.Position].ToDate).ToString("dd-MM-yyyy") + ")");
+                    dialog.SetMessage("Approve " + recApprovalListAdapter[e.Position].Name + " Leave from (" + Convert.ToDateTime(recApprovalListAdapter[e.Position].FromDate).ToString("dd-MM-yyyy") + ") To (" + Convert.ToDateTime(recApprovalListAdapter[e.Position].ToDate).ToString("dd-MM-yyyy") + ")");
 
                     dialog.SetPositiveButton("Approve", async delegate
                     {
@@ -114,22 +114,22 @@ namespace SmartAndroidSln.Fragments
 
                         // e.Position was captured when the row was tapped, so the row is looked up
                         // again in the current adapter.
-                        string recommendAPIReturn = await apl.LeaveApproval_Approvereject(customAppliedLeavesAdapter[e.Position].LeaveEntryId, customAppliedLeavesAdapter[e.Position].empid, "Sanction", sharedPref.UserId, "");
+                        string recommendAPIReturn = await apl.LeaveApproval_Approvereject(recApprovalListAdapter[e.Position].LeaveEntryId, recApprovalListAdapter[e.Position].empid, "Sanction", sharedPref.UserId, "");
                         // A null reply shows no result dialog, but the list is still reloaded
                         // below.
                         if (recommendAPIReturn != null)
                         {
-                            AlertDialog.Builder dialogLocGPSOFF = new AlertDialog.Builder(this.Activity);
+                            AlertDialog.Builder messageDialog = new AlertDialog.Builder(this.Activity);
 
-                            dialogLocGPSOFF.SetCancelable(false);
-                            dialogLocGPSOFF.SetTitle("Sanction Update");
-                            dialogLocGPSOFF.SetMessage(recommendAPIReturn);
+                            messageDialog.SetCancelable(false);
+                            messageDialog.SetTitle("Sanction Update");
+                            messageDialog.SetMessage(recommendAPIReturn);
 
-                            dialogLocGPSOFF.SetPositiveButton("OK", (__senderAlert, __args) =>
+                            messageDialog.SetPositiveButton("OK", (__senderAlert, __args) =>
                             {
                                 return;
                             });
-                            dialogLocGPSOFF.Create().Show();
+                            messageDialog.Create().Show();
                         }
 
                         // A null refresh keeps the old adapter, so an approved row stays visible
@@ -137,9 +137,9 @@ namespace SmartAndroidSln.Fragments
                         var rtnRefresh = await apl.GetRA1PendingLeaveApproval(sharedPref.empid);
                         if (rtnRefresh != null)
                         {
-                            customAppliedLeavesAdapter = new CustomRecApprovalListAdapter(globalContext, rtnRefresh);
-                            listviewApprovalList.Adapter = customAppliedLeavesAdapter;
-                            customAppliedLeavesAdapter.NotifyDataSetChanged();
+                            recApprovalListAdapter = new CustomRecApprovalListAdapter(globalContext, rtnRefresh);
+                            listviewApprovalList.Adapter = recApprovalListAdapter;
+                            recApprovalListAdapter.NotifyDataSetChanged();
                             if (rtnRefresh.Count() == 0) { linearlayoutApproveLeave.Visibility = ViewStates.Gone; textviewHeader.Text = "No items left to Approve"; }
                         }
 
@@ -152,17 +152,17 @@ namespace SmartAndroidSln.Fragments
                     {
                         if (string.IsNullOrEmpty(alertreason.Text))
                         {
-                            AlertDialog.Builder dialogLocGPSOFF = new AlertDialog.Builder(this.Activity);
+                            AlertDialog.Builder messageDialog = new AlertDialog.Builder(this.Activity);
 
-                            dialogLocGPSOFF.SetCancelable(false);
-                            dialogLocGPSOFF.SetTitle("Reason Required");
-                            dialogLocGPSOFF.SetMessage("Please enter reason for Rejection");
+                            messageDialog.SetCancelable(false);
+                            messageDialog.SetTitle("Reason Required");
+                            messageDialog.SetMessage("Please enter reason for Rejection");
 
-                            dialogLocGPSOFF.SetPositiveButton("OK", (__senderAlert, __args) =>
+                            messageDialog.SetPositiveButton("OK", (__senderAlert, __args) =>
                             {
                                 return;
                             });
-                            dialogLocGPSOFF.Create().Show();
+                            messageDialog.Create().Show();
                         }
                         else
                         {
@@ -170,28 +170,28 @@ namespace SmartAndroidSln.Fragments
                             _pr.SetCancelable(false);
                             _pr.Show();
 
-                            string rejectAPIReturn = await apl.LeaveApproval_Approvereject(customAppliedLeavesAdapter[e.Position].LeaveEntryId, customAppliedLeavesAdapter[e.Position].empid, "Reject", sharedPref.UserId, alertreason.Text);
+                            string rejectAPIReturn = await apl.LeaveApproval_Approvereject(recApprovalListAdapter[e.Position].LeaveEntryId, recApprovalListAdapter[e.Position].empid, "Reject", sharedPref.UserId, alertreason.Text);
 
-                            AlertDialog.Builder dialogLocGPSOFF = new AlertDialog.Builder(this.Activity);
+                            AlertDialog.Builder messageDialog = new AlertDialog.Builder(this.Activity);
 
-                            dialogLocGPSOFF.SetCancelable(false);
-                            dialogLocGPSOFF.SetTitle("Reject Update");
+                            messageDialog.SetCancelable(false);
+                            messageDialog.SetTitle("Reject Update");
                             // Unlike the approve path, there is no null check, so a null reply is
                             // shown as an empty message.
-                            dialogLocGPSOFF.SetMessage(rejectAPIReturn);
+                            messageDialog.SetMessage(rejectAPIReturn);
 
-                            dialogLocGPSOFF.SetPositiveButton("OK", (__senderAlert, __args) =>
+                            messageDialog.SetPositiveButton("OK", (__senderAlert, __args) =>
                             {
                                 return;
                             });
-                            dialogLocGPSOFF.Create().Show();
+                            messageDialog.Create().Show();
 
                             var rtnRefresh = await apl.GetRA1PendingLeaveApproval(sharedPref.empid);
                             if (rtnRefresh != null)
                             {
-                                customAppliedLeavesAdapter = new CustomRecApprovalListAdapter(globalContext, rtnRefresh);
-                                listviewApprovalList.Adapter = customAppliedLeavesAdapter;
-                                customAppliedLeavesAdapter.NotifyDataSetChanged();
+                                recApprovalListAdapter = new CustomRecApprovalListAdapter(globalContext, rtnRefresh);
+                                listviewApprovalList.Adapter = recApprovalListAdapter;
+                                recApprovalListAdapter.NotifyDataSetChanged();
                                 if (rtnRefresh.Count() == 0) { linearlayoutApproveLeave.Visibility = ViewStates.Gone; textviewHeader.Text = "No items left to Approve"; }
                             }
                             _pr.Dismiss();
@@ -233,7 +233,7 @@ namespace SmartAndroidSln.Fragments
             listviewApprovalList = _view.FindViewById<ListView>(Resource.Id.listviewApprovalList);
             // A retained instance gets a new view after a rotation: the loaded list and its click
             // handler are put on it again.
-            if (approvalItemClick != null) { listviewApprovalList.Adapter = customAppliedLeavesAdapter; listviewApprovalList.ItemClick += approvalItemClick; }
+            if (approvalItemClick != null) { listviewApprovalList.Adapter = recApprovalListAdapter; listviewApprovalList.ItemClick += approvalItemClick; }
 
             listviewRECConsolidatedLeaveView = _view.FindViewById<ListView>(Resource.Id.listviewRECConsolidatedLeaveView);
             textviewHeader = _view.FindViewById<TextView>(Resource.Id.textviewRECabsreport);
@@ -330,8 +330,8 @@ namespace SmartAndroidSln.Fragments
             var rtn = await apl.GetRA1PendingLeaveApproval(sharedPref.empid);
             if (rtn != null && rtn.Count() > 0)
             {
-                customAppliedLeavesAdapter = new CustomRecApprovalListAdapter(globalContext, rtn);
-                listviewApprovalList.Adapter = customAppliedLeavesAdapter;
+                recApprovalListAdapter = new CustomRecApprovalListAdapter(globalContext, rtn);
+                listviewApprovalList.Adapter = recApprovalListAdapter;
                 linearlayoutApproveLeave.Visibility = ViewStates.Visible;
                 linearlayoutViewConsolidatedleave.Visibility = ViewStates.Gone;
                 textviewHeader.Text = "Select to Approve/Reject Leave";

@@ -31,12 +31,12 @@ namespace SmartAndroidSln.Fragments
         LinearLayout linearLayoutRECRegApprovalList;
         LinearLayout linearLayoutRECViewConsolidatedView;
         ListView listviewRecREGApprovalList;
-        ListView listviewRECConsolidatedLeaveList;
+        ListView listviewRECConsolidatedRegularizationList;
         EventHandler<AdapterView.ItemClickEventArgs> approvalItemClick;
 
 
         CustomRecApprovalRegularizationListAdapter customRecRegApprovalListAdapter;
-        CustomHODConsolidatedRegularizationViewAdapter adapterCustomHODApprovalConsilidatedRegularization;
+        CustomHODConsolidatedRegularizationViewAdapter adapterCustomHODConsolidatedRegularization;
         List<objConsolidatedLeaveView> HODRegconsolidatedList = new List<objConsolidatedLeaveView>();
         View _view;
         Context globalContext;
@@ -201,7 +201,7 @@ namespace SmartAndroidSln.Fragments
             linearLayoutRECRegApprovalList = _view.FindViewById<LinearLayout>(Resource.Id.linearlayout_REC_Regspecific);
             linearLayoutRECViewConsolidatedView = _view.FindViewById<LinearLayout>(Resource.Id.linearlayout_REC_Consolidate);
             listviewRecREGApprovalList = _view.FindViewById<ListView>(Resource.Id.listview_RECListView);
-            listviewRECConsolidatedLeaveList = _view.FindViewById<ListView>(Resource.Id.lv_REC_EmployeesUnderHODConsolidatedvalues);
+            listviewRECConsolidatedRegularizationList = _view.FindViewById<ListView>(Resource.Id.lv_REC_EmployeesUnderHODConsolidatedvalues);
             // A retained instance gets a new view after a rotation: the loaded list and its click
             // handler are put on it again.
             if (approvalItemClick != null) { listviewRecREGApprovalList.Adapter = customRecRegApprovalListAdapter; listviewRecREGApprovalList.ItemClick += approvalItemClick; }
@@ -238,10 +238,10 @@ namespace SmartAndroidSln.Fragments
                                 linearLayoutRECRegApprovalList.Visibility = ViewStates.Gone;
                                 linearLayoutRECViewConsolidatedView.Visibility = ViewStates.Visible;
 
-                                adapterCustomHODApprovalConsilidatedRegularization = new CustomHODConsolidatedRegularizationViewAdapter(Activity, HODRegconsolidatedList);
+                                adapterCustomHODConsolidatedRegularization = new CustomHODConsolidatedRegularizationViewAdapter(Activity, HODRegconsolidatedList);
 
 
-                                listviewRECConsolidatedLeaveList.Adapter = adapterCustomHODApprovalConsilidatedRegularization;
+                                listviewRECConsolidatedRegularizationList.Adapter = adapterCustomHODConsolidatedRegularization;
 
                                 // The header shows the picker's month text as received, not the
                                 // reformatted fdate.
@@ -313,10 +313,10 @@ namespace SmartAndroidSln.Fragments
                     linearLayoutRECRegApprovalList.Visibility = ViewStates.Gone;
                     linearLayoutRECViewConsolidatedView.Visibility = ViewStates.Visible;
 
-                    adapterCustomHODApprovalConsilidatedRegularization = new CustomHODConsolidatedRegularizationViewAdapter(Activity, HODRegconsolidatedList);
+                    adapterCustomHODConsolidatedRegularization = new CustomHODConsolidatedRegularizationViewAdapter(Activity, HODRegconsolidatedList);
 
 
-                    listviewRECConsolidatedLeaveList.Adapter = adapterCustomHODApprovalConsilidatedRegularization;
+                    listviewRECConsolidatedRegularizationList.Adapter = adapterCustomHODConsolidatedRegularization;
 
                     textviewheader.Text = "Consolidated Regularization View  : " + month;
                 }

@@ -149,12 +149,12 @@ namespace SmartAndroidSln.Fragments
 
             btnRegularizeFromdate.Click += delegate
             {
-                DatePickerFragment frag = DatePickerFragment.NewInstance(delegate (string timex)
+                DatePickerFragment frag = DatePickerFragment.NewInstance(delegate (string date)
                 {
-                    Toast.MakeText(this.Activity, "Selected Date : " + timex, ToastLength.Long).Show();
+                    Toast.MakeText(this.Activity, "Selected Date : " + date, ToastLength.Long).Show();
                     // The raw picked string is kept for DateTime.Parse in IsValid. Only the button
                     // text gets the label prefix.
-                    regularizeFromDate = timex;
+                    regularizeFromDate = date;
                     btnRegularizeFromdate.Text = "FROM Date : " +regularizeFromDate;
                 });
 
@@ -165,10 +165,10 @@ namespace SmartAndroidSln.Fragments
 
             btnRegularizeTodate.Click += delegate
             {
-                DatePickerFragment frag = DatePickerFragment.NewInstance(delegate (string timex)
+                DatePickerFragment frag = DatePickerFragment.NewInstance(delegate (string date)
                 {
-                    Toast.MakeText(this.Activity, "Selected Date : " + timex, ToastLength.Long).Show();
-                    regularizeToDate = timex;
+                    Toast.MakeText(this.Activity, "Selected Date : " + date, ToastLength.Long).Show();
+                    regularizeToDate = date;
                     btnRegularizeTodate.Text = "To Date : " + regularizeToDate;
                 });
 

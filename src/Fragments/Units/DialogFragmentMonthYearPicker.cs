@@ -26,16 +26,16 @@ namespace SmartAndroidSln.Fragments.Units
 
         Button btnConsolidatedview;
 
-        Action<string> _empSelectedHandler = delegate { };
+        Action<string> _monthSelectedHandler = delegate { };
         _DialogFragMoreEventArgs _DialogFragMoreEventArgs;
 
         public string _month = string.Empty;
         public string _year = string.Empty;
         public string stringval { get; set; }
 
-        internal static DialogFragmentMonthYearPicker NewInstance(Action<string> empid)
+        internal static DialogFragmentMonthYearPicker NewInstance(Action<string> onMonthSelected)
         {
-            return new DialogFragmentMonthYearPicker { _empSelectedHandler = empid };
+            return new DialogFragmentMonthYearPicker { _monthSelectedHandler = onMonthSelected };
         }
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -80,7 +80,7 @@ namespace SmartAndroidSln.Fragments.Units
             {
                 // With no month or year picked, this sends "-", "January-" or "-2017"; the button
                 // is enabled only when both are set, if the layout starts it disabled.
-                _empSelectedHandler(_month + "-" + _year);
+                _monthSelectedHandler(_month + "-" + _year);
                 this.Dismiss();
             };
             

@@ -33,9 +33,9 @@ namespace SmartAndroidSln.Fragments.Units
         public List<objGetEmployeeReturn> _tempobjGetEmployeeReturn = new List<objGetEmployeeReturn>();
         public string stringval { get; set; }
 
-        internal static DialogFragmentTimecardEmployeeSelection NewInstance(Action<string> empid)
+        internal static DialogFragmentTimecardEmployeeSelection NewInstance(Action<string> onEmployeeSelected)
         {
-            return new DialogFragmentTimecardEmployeeSelection { _empSelectedHandler = empid };
+            return new DialogFragmentTimecardEmployeeSelection { _empSelectedHandler = onEmployeeSelected };
         }
 
         public override void OnCreate(Bundle savedInstanceState)
