@@ -27,7 +27,7 @@ namespace SmartAndroidSln.Fragments.Units
         Button btnConsolidatedview;
 
         Action<string> _monthSelectedHandler = delegate { };
-        _DialogFragMoreEventArgs _DialogFragMoreEventArgs;
+        DialogFragMoreEventArgs _DialogFragMoreEventArgs;
 
         public string _month = string.Empty;
         public string _year = string.Empty;
@@ -40,7 +40,7 @@ namespace SmartAndroidSln.Fragments.Units
 
         public override void OnCreate(Bundle savedInstanceState)
         {
-            _DialogFragMoreEventArgs = new _DialogFragMoreEventArgs();
+            _DialogFragMoreEventArgs = new DialogFragMoreEventArgs();
             this.SetStyle(DialogFragmentStyle.NoTitle, 0);
             base.OnCreate(savedInstanceState);
         }
@@ -111,7 +111,7 @@ namespace SmartAndroidSln.Fragments.Units
             }
         }
         
-        public event EventHandler<_DialogFragMoreEventArgs> DialogClosed;
+        public event EventHandler<DialogFragMoreEventArgs> DialogClosed;
 
         public override void OnDismiss(IDialogInterface dialog)
         {
@@ -120,17 +120,8 @@ namespace SmartAndroidSln.Fragments.Units
             if (DialogClosed != null)
             {
                 // Subscribers get the chosen month and year, and the "Month-Year" text the handler gets.
-                DialogClosed(this, new _DialogFragMoreEventArgs { ReturnValue = _month + "-" + _year, SelectedMonth = _month, SelectedYear = _year });
+                DialogClosed(this, new DialogFragMoreEventArgs { ReturnValue = _month + "-" + _year, SelectedMonth = _month, SelectedYear = _year });
             }
         }
-    }
-
-    public class _DialogFragMoreEventArgs
-    {
-        public string ReturnValue { get; set; }
-        public string SelectedMonth { get; set; }
-        public string SelectedYear { get; set; }
-
-        public string EmployeeId { get; set; }
     }
 }
