@@ -63,94 +63,94 @@ namespace SmartAndroidSln.CustomAdapterClass
         /// </summary>
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            ViewHolder view;
+            ViewHolder holder;
             if (convertView == null)
             {
-                view = new ViewHolder();
+                holder = new ViewHolder();
                 // This layout must contain every id looked up below, or FindViewById returns null
                 // and the Text assignments throw.
                 convertView = LayoutInflater.From(mcontext).Inflate(Resource.Layout.hod_consolidatedleaves_template, null);
 
-                view.mTextviewLeaveEmpCode = convertView.FindViewById<TextView>(Resource.Id.textviewLeaveEmpCode);
-                view.mTextviewLeaveEmpName = convertView.FindViewById<TextView>(Resource.Id.textviewLeaveEmpName);
-                view.mTextview01 = convertView.FindViewById<TextView>(Resource.Id.textview01);
-                view.mTextview02 = convertView.FindViewById<TextView>(Resource.Id.textview02);
-                view.mTextview03 = convertView.FindViewById<TextView>(Resource.Id.textview03);
-                view.mTextview04 = convertView.FindViewById<TextView>(Resource.Id.textview04);
-                view.mTextview05 = convertView.FindViewById<TextView>(Resource.Id.textview05);
-                view.mTextview06 = convertView.FindViewById<TextView>(Resource.Id.textview06);
-                view.mTextview07 = convertView.FindViewById<TextView>(Resource.Id.textview07);
-                view.mTextview08 = convertView.FindViewById<TextView>(Resource.Id.textview08);
-                view.mTextview09 = convertView.FindViewById<TextView>(Resource.Id.textview09);
-                view.mTextview10 = convertView.FindViewById<TextView>(Resource.Id.textview10);
-                view.mTextview11 = convertView.FindViewById<TextView>(Resource.Id.textview11);
-                view.mTextview12 = convertView.FindViewById<TextView>(Resource.Id.textview12);
-                view.mTextview13 = convertView.FindViewById<TextView>(Resource.Id.textview13);
-                view.mTextview14 = convertView.FindViewById<TextView>(Resource.Id.textview14);
-                view.mTextview15 = convertView.FindViewById<TextView>(Resource.Id.textview15);
-                view.mTextview16 = convertView.FindViewById<TextView>(Resource.Id.textview16);
-                view.mTextview17 = convertView.FindViewById<TextView>(Resource.Id.textview17);
-                view.mTextview18 = convertView.FindViewById<TextView>(Resource.Id.textview18);
-                view.mTextview19 = convertView.FindViewById<TextView>(Resource.Id.textview19);
-                view.mTextview20 = convertView.FindViewById<TextView>(Resource.Id.textview20);
-                view.mTextview21 = convertView.FindViewById<TextView>(Resource.Id.textview21);
-                view.mTextview22 = convertView.FindViewById<TextView>(Resource.Id.textview22);
-                view.mTextview23 = convertView.FindViewById<TextView>(Resource.Id.textview23);
-                view.mTextview24 = convertView.FindViewById<TextView>(Resource.Id.textview24);
-                view.mTextview25 = convertView.FindViewById<TextView>(Resource.Id.textview25);
-                view.mTextview26 = convertView.FindViewById<TextView>(Resource.Id.textview26);
-                view.mTextview27 = convertView.FindViewById<TextView>(Resource.Id.textview27);
-                view.mTextview28 = convertView.FindViewById<TextView>(Resource.Id.textview28);
-                view.mTextview29 = convertView.FindViewById<TextView>(Resource.Id.textview29);
-                view.mTextview30 = convertView.FindViewById<TextView>(Resource.Id.textview30);
-                view.mTextview31 = convertView.FindViewById<TextView>(Resource.Id.textview31);
+                holder.mTextviewLeaveEmpCode = convertView.FindViewById<TextView>(Resource.Id.textviewLeaveEmpCode);
+                holder.mTextviewLeaveEmpName = convertView.FindViewById<TextView>(Resource.Id.textviewLeaveEmpName);
+                holder.mTextview01 = convertView.FindViewById<TextView>(Resource.Id.textview01);
+                holder.mTextview02 = convertView.FindViewById<TextView>(Resource.Id.textview02);
+                holder.mTextview03 = convertView.FindViewById<TextView>(Resource.Id.textview03);
+                holder.mTextview04 = convertView.FindViewById<TextView>(Resource.Id.textview04);
+                holder.mTextview05 = convertView.FindViewById<TextView>(Resource.Id.textview05);
+                holder.mTextview06 = convertView.FindViewById<TextView>(Resource.Id.textview06);
+                holder.mTextview07 = convertView.FindViewById<TextView>(Resource.Id.textview07);
+                holder.mTextview08 = convertView.FindViewById<TextView>(Resource.Id.textview08);
+                holder.mTextview09 = convertView.FindViewById<TextView>(Resource.Id.textview09);
+                holder.mTextview10 = convertView.FindViewById<TextView>(Resource.Id.textview10);
+                holder.mTextview11 = convertView.FindViewById<TextView>(Resource.Id.textview11);
+                holder.mTextview12 = convertView.FindViewById<TextView>(Resource.Id.textview12);
+                holder.mTextview13 = convertView.FindViewById<TextView>(Resource.Id.textview13);
+                holder.mTextview14 = convertView.FindViewById<TextView>(Resource.Id.textview14);
+                holder.mTextview15 = convertView.FindViewById<TextView>(Resource.Id.textview15);
+                holder.mTextview16 = convertView.FindViewById<TextView>(Resource.Id.textview16);
+                holder.mTextview17 = convertView.FindViewById<TextView>(Resource.Id.textview17);
+                holder.mTextview18 = convertView.FindViewById<TextView>(Resource.Id.textview18);
+                holder.mTextview19 = convertView.FindViewById<TextView>(Resource.Id.textview19);
+                holder.mTextview20 = convertView.FindViewById<TextView>(Resource.Id.textview20);
+                holder.mTextview21 = convertView.FindViewById<TextView>(Resource.Id.textview21);
+                holder.mTextview22 = convertView.FindViewById<TextView>(Resource.Id.textview22);
+                holder.mTextview23 = convertView.FindViewById<TextView>(Resource.Id.textview23);
+                holder.mTextview24 = convertView.FindViewById<TextView>(Resource.Id.textview24);
+                holder.mTextview25 = convertView.FindViewById<TextView>(Resource.Id.textview25);
+                holder.mTextview26 = convertView.FindViewById<TextView>(Resource.Id.textview26);
+                holder.mTextview27 = convertView.FindViewById<TextView>(Resource.Id.textview27);
+                holder.mTextview28 = convertView.FindViewById<TextView>(Resource.Id.textview28);
+                holder.mTextview29 = convertView.FindViewById<TextView>(Resource.Id.textview29);
+                holder.mTextview30 = convertView.FindViewById<TextView>(Resource.Id.textview30);
+                holder.mTextview31 = convertView.FindViewById<TextView>(Resource.Id.textview31);
 
                 // The holder is kept on the row for reuse when the view is recycled.
-                convertView.Tag = view;
+                convertView.Tag = holder;
             }
             else
             {
                 // The cast is valid because only this one layout, with a ViewHolder in Tag, is
                 // ever produced here.
-                view = (ViewHolder)convertView.Tag;
+                holder = (ViewHolder)convertView.Tag;
             }
             // This view reads CODE, whereas the regularization adapter reads EMPCODE from the same
             // model type.
-            view.mTextviewLeaveEmpCode.Text = HODConsolidatedList[position].CODE;
-            view.mTextviewLeaveEmpName.Text = HODConsolidatedList[position].NAME;
+            holder.mTextviewLeaveEmpCode.Text = HODConsolidatedList[position].CODE;
+            holder.mTextviewLeaveEmpName.Text = HODConsolidatedList[position].NAME;
             // Day fields map one to one to the day columns, from _01 in textview01 through _31 in
             // textview31.
-            view.mTextview01.Text = HODConsolidatedList[position]._01;
-            view.mTextview02.Text = HODConsolidatedList[position]._02;
-            view.mTextview03.Text = HODConsolidatedList[position]._03;
-            view.mTextview04.Text = HODConsolidatedList[position]._04;
-            view.mTextview05.Text = HODConsolidatedList[position]._05;
-            view.mTextview06.Text = HODConsolidatedList[position]._06;
-            view.mTextview07.Text = HODConsolidatedList[position]._07;
-            view.mTextview08.Text = HODConsolidatedList[position]._08;
-            view.mTextview09.Text = HODConsolidatedList[position]._09;
-            view.mTextview10.Text = HODConsolidatedList[position]._10;
-            view.mTextview11.Text = HODConsolidatedList[position]._11;
-            view.mTextview12.Text = HODConsolidatedList[position]._12;
-            view.mTextview13.Text = HODConsolidatedList[position]._13;
-            view.mTextview14.Text = HODConsolidatedList[position]._14;
-            view.mTextview15.Text = HODConsolidatedList[position]._15;
-            view.mTextview16.Text = HODConsolidatedList[position]._16;
-            view.mTextview17.Text = HODConsolidatedList[position]._17;
-            view.mTextview18.Text = HODConsolidatedList[position]._18;
-            view.mTextview19.Text = HODConsolidatedList[position]._19;
-            view.mTextview20.Text = HODConsolidatedList[position]._20;
-            view.mTextview21.Text = HODConsolidatedList[position]._21;
-            view.mTextview22.Text = HODConsolidatedList[position]._22;
-            view.mTextview23.Text = HODConsolidatedList[position]._23;
-            view.mTextview24.Text = HODConsolidatedList[position]._24;
-            view.mTextview25.Text = HODConsolidatedList[position]._25;
-            view.mTextview26.Text = HODConsolidatedList[position]._26;
-            view.mTextview27.Text = HODConsolidatedList[position]._27;
-            view.mTextview28.Text = HODConsolidatedList[position]._28;
-            view.mTextview29.Text = HODConsolidatedList[position]._29;
-            view.mTextview30.Text = HODConsolidatedList[position]._30;
-            view.mTextview31.Text = HODConsolidatedList[position]._31;
+            holder.mTextview01.Text = HODConsolidatedList[position]._01;
+            holder.mTextview02.Text = HODConsolidatedList[position]._02;
+            holder.mTextview03.Text = HODConsolidatedList[position]._03;
+            holder.mTextview04.Text = HODConsolidatedList[position]._04;
+            holder.mTextview05.Text = HODConsolidatedList[position]._05;
+            holder.mTextview06.Text = HODConsolidatedList[position]._06;
+            holder.mTextview07.Text = HODConsolidatedList[position]._07;
+            holder.mTextview08.Text = HODConsolidatedList[position]._08;
+            holder.mTextview09.Text = HODConsolidatedList[position]._09;
+            holder.mTextview10.Text = HODConsolidatedList[position]._10;
+            holder.mTextview11.Text = HODConsolidatedList[position]._11;
+            holder.mTextview12.Text = HODConsolidatedList[position]._12;
+            holder.mTextview13.Text = HODConsolidatedList[position]._13;
+            holder.mTextview14.Text = HODConsolidatedList[position]._14;
+            holder.mTextview15.Text = HODConsolidatedList[position]._15;
+            holder.mTextview16.Text = HODConsolidatedList[position]._16;
+            holder.mTextview17.Text = HODConsolidatedList[position]._17;
+            holder.mTextview18.Text = HODConsolidatedList[position]._18;
+            holder.mTextview19.Text = HODConsolidatedList[position]._19;
+            holder.mTextview20.Text = HODConsolidatedList[position]._20;
+            holder.mTextview21.Text = HODConsolidatedList[position]._21;
+            holder.mTextview22.Text = HODConsolidatedList[position]._22;
+            holder.mTextview23.Text = HODConsolidatedList[position]._23;
+            holder.mTextview24.Text = HODConsolidatedList[position]._24;
+            holder.mTextview25.Text = HODConsolidatedList[position]._25;
+            holder.mTextview26.Text = HODConsolidatedList[position]._26;
+            holder.mTextview27.Text = HODConsolidatedList[position]._27;
+            holder.mTextview28.Text = HODConsolidatedList[position]._28;
+            holder.mTextview29.Text = HODConsolidatedList[position]._29;
+            holder.mTextview30.Text = HODConsolidatedList[position]._30;
+            holder.mTextview31.Text = HODConsolidatedList[position]._31;
 
             return convertView;
         }

@@ -57,22 +57,22 @@ namespace SmartAndroidSln.CustomAdapterClass
         /// </summary>
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            ViewHolder view;
+            ViewHolder holder;
             if (convertView == null)
             {
-                view = new ViewHolder();
+                holder = new ViewHolder();
                 convertView = LayoutInflater.From(mcontext).Inflate(Resource.Layout.monthyear_selectortemplate, null);
 
-                view.mTextviewselector = convertView.FindViewById<TextView>(Resource.Id.textviewsecltor);
+                holder.mTextviewselector = convertView.FindViewById<TextView>(Resource.Id.textviewsecltor);
 
                 // Storing the holder avoids a FindViewById lookup on every bind.
-                convertView.Tag = view;
+                convertView.Tag = holder;
             }
             else
             {
-                view = (ViewHolder)convertView.Tag;
+                holder = (ViewHolder)convertView.Tag;
             }
-            view.mTextviewselector.Text = listselector[position];
+            holder.mTextviewselector.Text = listselector[position];
             return convertView;
         }
         public override void NotifyDataSetChanged()
