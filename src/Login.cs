@@ -181,9 +181,9 @@ namespace SmartAndroidSln
             {
                 // "{Date}" is a placeholder that Serilog's RollingFile sink fills in, giving one
                 // file per day.
-                string pathToNewFile = System.IO.Path.Combine("" + Android.OS.Environment.ExternalStorageDirectory + "/" + "MyFolder" + "", "PELSALIX_log-{Date}.txt");
-                if (!System.IO.Directory.Exists(Android.OS.Environment.ExternalStorageDirectory + "/" + "MyFolder"))
-                { new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory + "/" + "MyFolder").Mkdirs(); }
+                string pathToNewFile = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageDirectory + "/MyFolder", "PELSALIX_log-{Date}.txt");
+                if (!System.IO.Directory.Exists(Android.OS.Environment.ExternalStorageDirectory + "/MyFolder"))
+                { new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory + "/MyFolder").Mkdirs(); }
                 /*
                  * Create Logger Object
                  */
